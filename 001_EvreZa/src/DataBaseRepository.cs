@@ -69,6 +69,17 @@ namespace EvreZa
         /// Initializes a new instance of the <see cref="DataBaseRepository"/> class.
         /// </summary>
         /// <param name="databasePath">The database path.</param>
+        /// <param name="databasePassword">The database password.</param>
+        /// <param name="databaseProfile">The database profile.</param>
+        public DataBaseRepository(string databasePath, string databasePassword, byte[] databaseProfile)
+        {
+            this.SetDataBaseConnectionInfo(databasePath, databasePassword, databaseProfile, this._language);
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DataBaseRepository"/> class.
+        /// </summary>
+        /// <param name="databasePath">The database path.</param>
         /// <param name="databaseProfile">The database profile.</param>
         public DataBaseRepository(string databasePath, byte[] databaseProfile)
         {
@@ -719,6 +730,40 @@ namespace EvreZa
             }
 
             return dataSheet;
+        }
+
+        /// <summary>
+        /// Gets the article data: name, number, description, size and picture.
+        /// </summary>
+        /// <param name="dataRow">The data row.</param>
+        /// <param name="dataSheet">The data sheet.</param>
+        private void GetArticleData(DataRow dataRow, ref DataSheet dataSheet)
+        {
+            switch (dataRow[columnName: "Category"].ToString())
+            {
+                case "Name":
+                    dataSheet.Name = dataRow[columnName: "Value"].ToString();
+                    break;
+                case "Number":
+                    dataSheet.ArticleNumber = dataRow[columnName: "Value"].ToString();
+                    break;
+                case "DescriptionText":
+                    dataSheet.Description = dataRow[columnName: "Value"].ToString();
+                    break;
+                case "DimensionOfFirstDataItem":
+                    string[] dimensions = dataRow[columnName: "Value"].ToString().Split(';');
+                    dataSheet.Size = new Vector3(
+                        x: Math.Round(value: (double)float.Parse(s: dimensions[0]), digits: 3),
+                        y: Math.Round(value: (double)float.Parse(s: dimensions[1]), digits: 3),
+                        z: Math.Round(value: (double)float.Parse(s: dimensions[2]), digits: 3));
+                    break;
+                case "Picture":
+                    dataSheet.PictureId = (int)dataRow[columnName: "Id"];
+                    dataSheet.Picture = this.GetPicture(fileId: dataSheet.PictureId);
+                    break;
+                default:
+                    break;
+            }
         }
 
         /// <summary>

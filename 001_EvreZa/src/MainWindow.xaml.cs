@@ -109,7 +109,7 @@ namespace EvreZa
 
             #region DATABASE REPOSITORY
             // Shutdown is only requested. The constructor still continues past this block.
-            if (!File.Exists(_dbPath))
+            if (!System.IO.File.Exists(_dbPath))
             {
                 MessageBox.Show(
                     Properties.Resources.msgErrLoad,

@@ -1,11 +1,6 @@
 using System;
-using CoordinateSystem;
 using Dial.Data.OleDatabases;
-using Dial.Dialux.Luminaire;
-using Dial.Dialux.LuminaireSystem;
 using Dial.Dialux.UnifiedLuminaireData;
-using Dial.Photometry.BasicData;
-using Dial.Photometry.Writer;
 using Dial.Security.Cryptography;
 using Microsoft.Win32;
 using Structure.Serializables;

@@ -118,7 +118,7 @@ namespace Structure
 
 				byte[] result = memoryStream.ToArray();
 
-				File.WriteAllBytes(zipFilePath, result);
+				System.IO.File.WriteAllBytes(zipFilePath, result);
 			}
 		}
 

@@ -27,10 +27,10 @@ namespace Structure.LumSearchDataAccess.XmlImporter
     public void ImportXml()
     {
       // check whether source and target exist
-      if (!File.Exists(SourceFile))
+      if (!System.IO.File.Exists(SourceFile))
         throw new FileNotFoundException("Source file not found");
 
-      if (!File.Exists(TargetFile))
+      if (!System.IO.File.Exists(TargetFile))
         throw new FileNotFoundException("Target file not found");
 
       _dba = new DBA(TargetFile);
@@ -48,7 +48,7 @@ namespace Structure.LumSearchDataAccess.XmlImporter
     /// </summary>
     public void ImportXml(string xmlContent)
     {
-      if (!File.Exists(TargetFile))
+      if (!System.IO.File.Exists(TargetFile))
         throw new FileNotFoundException("Target file not found");
 
       _dba = new DBA(TargetFile);

@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+using Dial.Data.OleDatabases;
+
+namespace Tests
+{
+	/// <summary>
+	/// Makes a product database from the schema file and the test's own rows.
+	/// </summary>
+	internal static class TestDatabase
+	{
+		public static string Create(string rows = "")
+		{
+			string path = Path.Combine(Path.GetTempPath(), "evreza-test-" + Guid.NewGuid().ToString("N") + ".dxb");
+			System.IO.File.WriteAllBytes(path, new byte[0]);
+			using (var database = new OleDatabase(path))
+			{
+				database.Open();
+				database.ExecuteNonQuery(System.IO.File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema.sql")) + rows, null);
+			}
+			return path;
+		}
+	}
+}
