@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Structure;
+using Structure.FixTools;
+using Xunit;
+
+namespace Tests
+{
+	public class FixToolsTests
+	{
+		private static DataTable Query(string path, string sql)
+		{
+			var dba = new DBA(path);
+			dba.OpenDBConnection();
+			try
+			{
+				return dba.ExecuteDBQuery(sql);
+			}
+			finally
+			{
+				dba.CloseDBConnection();
+			}
+		}
+
+		[Theory]
+		[InlineData("LampDataTablePreparation", "3.10.9.9", true)]
+		[InlineData("LampDataTablePreparation", "3.11.0.0", false)]
+		[InlineData("AbsolutePhotometry", "3.7.99.9", false)]
+		[InlineData("AbsolutePhotometry", "3.8.0.0", true)]
+		[InlineData("AbsolutePhotometry", "3.8.1.1", false)]
+		[InlineData("CorrectNoLamps", "3.8.5.9", true)]
+		[InlineData("CorrectNoLamps", "3.8.6.0", false)]
+		[InlineData("AbsPhotometryITable", "3.10.2.9", true)]
+		[InlineData("DcAdjustability", "3.8.3.1", false)]
+		[InlineData("DcAdjustability", "3.8.3.0", true)]
+		[InlineData("AddDynAttr", "3.9.0.9", true)]
+		[InlineData("AddSearchTableColumns", "3.9.1.0", false)]
+		[InlineData("CreateAttributeEntries", "3.9.0.0", true)]
+		[InlineData("AfricanRegionTemplate", "3.10.2.0", true)]
+		[InlineData("CountryToRegion", "3.10.2.1", false)]
+		public void UpdateRequiredFollowsTheVersionOfTheDatabaseOpenedLast(string fixer, string lastVersion, bool required)
+		{
+			var path = TestDatabase.Create($"INSERT INTO DatabaseInfo VALUES ('{lastVersion}');");
+			var dba = new DBA(path);
+			dba.OpenDBConnection();
+			dba.CloseDBConnection();
+
+			var errors = new List<ErrorItem>();
+			IIssueFixer issueFixer;
+			switch (fixer)
+			{
+				case "LampDataTablePreparation": issueFixer = new LampDataTablePreparationFixer(); break;
+				case "AbsolutePhotometry": issueFixer = new AbsolutePhotometryFixer(errors); break;
+				case "CorrectNoLamps": issueFixer = new CorrectNoLampsForAbsoluteLuminaires(errors); break;
+				case "AbsPhotometryITable": issueFixer = new AbsPhotometryITableFixer(errors); break;
+				case "DcAdjustability": issueFixer = new DcAdjustabilityFixer(); break;
+				case "AddDynAttr": issueFixer = new AddDynAttrSortNoAndFlagColumnFixer(); break;
+				case "AddSearchTableColumns": issueFixer = new AddSearchTableColumns(); break;
+				case "CreateAttributeEntries": issueFixer = new CreateAttributeEntries(path); break;
+				case "AfricanRegionTemplate": issueFixer = new AfricanRegionTemplateFixer(errors); break;
+				default: issueFixer = new CountryToRegionAssignmentFixer(errors); break;
+			}
+			Assert.Equal(required, issueFixer.UpdateRequired());
+		}
+
+		[Fact]
+		public void DcAdjustabilityFixerRelinksRotatableAndTiltableArticles()
+		{
+			var path = TestDatabase.Create(@"
+				INSERT INTO Node (ID, NodeTypeID) VALUES (28, 0), (29, 0), (30, 0), (100, 4), (101, 4);
+				INSERT INTO _ArticleStatus VALUES (100), (101), (100);
+				INSERT INTO NodeLink (ParentID, ChildID) VALUES (100, 30), (101, 28);");
+			Assert.Equal(1, Query(path, "SELECT * FROM NodeLink WHERE ChildID = 30").Rows.Count);
+
+			new DcAdjustabilityFixer().FixIssue(path);
+
+			var links = Query(path, "SELECT ParentID, ChildID FROM NodeLink ORDER BY ParentID, ChildID").Rows.Cast<DataRow>()
+				.Select(r => r["ParentID"] + "-" + r["ChildID"]).ToArray();
+			Assert.Equal(new[] { "100-28", "100-29", "101-28" }, links);
+		}
+
+		[Fact]
+		public void ColumnFixersAddOnlyTheMissingColumns()
+		{
+			var path = TestDatabase.Create("ALTER TABLE DA_Category ADD COLUMN SortNo INTEGER;");
+			Assert.False(Query(path, "SELECT TOP 1 * FROM DA_Category").Columns.Contains("Flag"));
+			Assert.False(Query(path, "SELECT TOP 1 * FROM DA_Attributes").Columns.Contains("ProductPart"));
+
+			new AddDynAttrSortNoAndFlagColumnFixer().FixIssue(path);
+			new AddSearchTableColumns().FixIssue(path);
+			new AddSearchTableColumns().FixIssue(path);
+
+			var category = Query(path, "SELECT TOP 1 * FROM DA_Category").Columns;
+			Assert.True(category.Contains("Flag") && category.Contains("SortNo"));
+			var attributes = Query(path, "SELECT TOP 1 * FROM DA_Attributes").Columns;
+			Assert.True(attributes.Contains("ProductPart") && attributes.Contains("SearchCategory"));
+		}
+
+		[Fact]
+		public void CreateAttributeEntriesCopiesTheRowsTheProductDatabaseLacks()
+		{
+			var template = TestDatabase.Create(@"
+				INSERT INTO DA_Category VALUES (1, 'Housing', 1), (2, 'Optics', 1);
+				INSERT INTO DA_Section VALUES (1, 'Lighting', 4, 0);
+				INSERT INTO DA_Type VALUES (1, 'Text');
+				INSERT INTO DA_SectionNodes VALUES (1, 4, 0), (1, 1, 1);");
+			var product = TestDatabase.Create(@"
+				INSERT INTO DA_Category VALUES (1, 'Housing', 1);
+				INSERT INTO DA_SectionNodes VALUES (1, 4, 0);");
+
+			new CreateAttributeEntries(template).FixIssue(product);
+			new CreateAttributeEntries(template).FixIssue(product);
+
+			Assert.Equal(new[] { "Housing", "Optics" }, Query(product, "SELECT Name FROM DA_Category ORDER BY ID").Rows.Cast<DataRow>().Select(r => (string)r[0]));
+			Assert.Equal(1, Query(product, "SELECT * FROM DA_Section").Rows.Count);
+			Assert.Equal(1, Query(product, "SELECT * FROM DA_Type").Rows.Count);
+			Assert.Equal(2, Query(product, "SELECT * FROM DA_SectionNodes").Rows.Count);
+		}
+
+		[Fact]
+		public void LampDataTablePreparationClearsTheReusableFlags()
+		{
+			var path = TestDatabase.Create("INSERT INTO LampData (ID, IsReusableLed) VALUES (1, 1), (2, 0);");
+
+			new LampDataTablePreparationFixer().FixIssue(path);
+
+			Assert.All(Query(path, "SELECT IsReusableLed FROM LampData").Rows.Cast<DataRow>(), r => Assert.IsType<DBNull>(r[0]));
+		}
+
+		[Fact]
+		public void CorrectNoLampsSetsOneLampOnTheEquipmentOfAnAbsoluteLamp()
+		{
+			// Combination 20 holds equipment 11 and lamp 10; lamp 10 has absolute lamp data 1.
+			// Combination 21 holds equipment 13 and lamp 12 with relative lamp data 2.
+			var path = TestDatabase.Create(@"
+				INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID) VALUES (10, 1, 2), (11, 1, 1), (12, 1, 2), (13, 1, 1), (20, 2, 0), (21, 2, 0);
+				INSERT INTO NodeLink (ParentID, ChildID) VALUES (20, 10), (20, 11), (21, 12), (21, 13);
+				INSERT INTO LampData (ID, Load, Flux, IsAbsolutePhotometry) VALUES (1, 20, 2000, 1), (2, 58, 5200, 0);
+				INSERT INTO Link (ParentID, ChildID, ChildTableNameId) VALUES (10, 1, 3), (12, 2, 3);
+				INSERT INTO Information (ID, InformationTypeID, NumericContent) VALUES (100, 4, 3), (101, 4, 2);
+				INSERT INTO InformationLink (ParentID, ChildID) VALUES (11, 100), (13, 101);");
+			var errors = new List<ErrorItem>();
+
+			new CorrectNoLampsForAbsoluteLuminaires(errors).FixIssue(path);
+
+			Assert.Empty(errors);
+			Assert.Equal(new[] { 1d, 2d }, Query(path, "SELECT NumericContent FROM Information ORDER BY ID").Rows.Cast<DataRow>().Select(r => (double)r[0]));
+		}
+	}
+}
