@@ -24,3 +24,10 @@ CREATE TABLE DA_Category (ID INTEGER PRIMARY KEY, Name VARCHAR(255), SectionId I
 CREATE TABLE DA_Section (ID INTEGER PRIMARY KEY, Name VARCHAR(255), NodeType INTEGER, NodeSubType INTEGER);
 CREATE TABLE DA_Type (ID INTEGER PRIMARY KEY, Name VARCHAR(255));
 CREATE TABLE DA_SectionNodes (SectionId INTEGER, NodeTypeId INTEGER, NodeSubTypeId INTEGER);
+-- Search attributes: groups, attributes with their details (ParentId), translations by replication
+-- id, the attribute values of articles (as text) and the checksum of the imported attribute XML.
+CREATE TABLE LS_AttributeGroup (ID INTEGER PRIMARY KEY, ReplicationId VARCHAR(50), GroupDisplayName VARCHAR(255));
+CREATE TABLE LS_Attribute (ID INTEGER PRIMARY KEY, ReplicationId VARCHAR(50), GroupId INTEGER NOT NULL DEFAULT 0, ParentId INTEGER NOT NULL DEFAULT 0, AttributeType INTEGER NOT NULL, InternalName VARCHAR(255), DataMiningKeywords TEXT);
+CREATE TABLE LS_Translation (ID INTEGER PRIMARY KEY, ReplicationId VARCHAR(50) NOT NULL, LangID INTEGER NOT NULL, Text TEXT);
+CREATE TABLE LS_ArticleAttribute (ID INTEGER PRIMARY KEY, ArticleID INTEGER NOT NULL, AttributeID INTEGER NOT NULL, Value TEXT);
+CREATE TABLE LS_ImportInfo (CheckSum VARCHAR(50));

@@ -148,5 +148,89 @@ namespace Tests
 			Assert.Empty(errors);
 			Assert.Equal(new[] { 1d, 2d }, Query(path, "SELECT NumericContent FROM Information ORDER BY ID").Rows.Cast<DataRow>().Select(r => (double)r[0]));
 		}
+	
+		[Fact]
+		public void AbsoluteEquipmentRepairRunsOnlyWhenAskedAndNotOnTheAutoUpdater()
+		{
+			var path = TestDatabase.Create();
+			var fixer = new AbsoluteEquipmentFixer();
+			new DBA(path, true);
+			Assert.True(fixer.UpdateRequired());
+			DBA.IsRunningOnAutoUpdater = true;
+			Assert.False(fixer.UpdateRequired());
+			DBA.IsRunningOnAutoUpdater = false;
+			new DBA(path, false);
+			Assert.False(fixer.UpdateRequired());
+		}
+
+		[Fact]
+		public void AbsoluteEquipmentFixerMergesEqualAbsoluteLamps()
+		{
+			// Lamps 10 and 12 are equal absolute lamps in combinations 20 and 21; lamp 14 has no parent.
+			var path = TestDatabase.Create(@"
+				INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID) VALUES (10, 1, 2), (11, 1, 1), (12, 1, 2), (13, 1, 1), (14, 1, 2), (20, 2, 0), (21, 2, 0);
+				INSERT INTO NodeLink (ParentID, ChildID) VALUES (20, 11), (20, 10), (21, 13), (21, 12);
+				INSERT INTO LampData (ID, LightColor, ColorTemperature, ColorIndex, Load, Flux, IsAbsolutePhotometry, IsReusableLed) VALUES
+					(1, '830', '3000', 80, 20, 2000, 1, NULL), (2, '830', '3000', 80, 20, 2000, 1, NULL), (3, '840', '4000', 80, 20, 2000, 1, NULL);
+				INSERT INTO Spectrum (ID, Label) VALUES (1, 'LED');
+				INSERT INTO Link (ParentID, ChildID, ChildTableNameId) VALUES (10, 1, 3), (12, 2, 3), (14, 3, 3), (10, 1, 6), (12, 1, 6), (14, 1, 6);");
+
+			new AbsoluteEquipmentFixer().FixIssue(path);
+
+			Assert.Equal(new[] { 10, 11, 13, 20, 21 }, Query(path, "SELECT ID FROM Node ORDER BY ID").Rows.Cast<DataRow>().Select(r => (int)r[0]));
+			Assert.Equal(new[] { "20-10", "20-11", "21-10", "21-13" }, Query(path, "SELECT ParentID, ChildID FROM NodeLink ORDER BY ParentID, ChildID").Rows.Cast<DataRow>()
+				.Select(r => r["ParentID"] + "-" + r["ChildID"]));
+			Assert.Equal(new[] { "1:True" }, Query(path, "SELECT ID, IsReusableLed FROM LampData").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]));
+		}
+
+		[Fact]
+		public void AbsolutePhotometryFixerMovesThePhotometryPictureToTheSingleAbsoluteLamp()
+		{
+			var path = TestDatabase.Create(@"
+				INSERT INTO DatabaseInfo VALUES ('3.8.0.0');
+				INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID) VALUES (10, 1, 2), (11, 1, 1), (20, 2, 0);
+				INSERT INTO NodeLink (ParentID, ChildID) VALUES (20, 11), (20, 10);
+				INSERT INTO LampData (ID, IsAbsolutePhotometry) VALUES (1, 1);
+				INSERT INTO Link (ParentID, ChildID, ChildTableNameId) VALUES (10, 1, 3);
+				INSERT INTO LanguageDependentInfo (ID, LanguageDependentInfoTypeID, DialDefined, Content) VALUES (7, 7, 1, 'ldc.png');
+				INSERT INTO LanguageDependentInfoLink (ParentID, ChildID) VALUES (11, 7);");
+			new DBA(path).OpenDBConnection();
+			var errors = new List<ErrorItem>();
+
+			new AbsolutePhotometryFixer(errors).FixIssue(path);
+
+			Assert.Empty(errors);
+			Assert.Equal(new[] { "10-7" }, Query(path, "SELECT ParentID, ChildID FROM LanguageDependentInfoLink").Rows.Cast<DataRow>().Select(r => r[0] + "-" + r[1]));
+		}
+
+		[Fact]
+		public void RegionFixersRemoveSwitzerlandFromAfrica()
+		{
+			// Region 50 is the template region, 51 the ordinary one; both are Africa with CH.
+			var path = TestDatabase.Create(@"
+				INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID) VALUES (50, 6, 1), (51, 6, 0), (52, 6, 0);
+				INSERT INTO LanguageDependentInfo (ID, LanguageDependentInfoTypeID, Content) VALUES (1, 0, 'Africa'), (2, 0, 'Africa'), (3, 0, 'Europe');
+				INSERT INTO LanguageDependentInfoLink (ParentID, ChildID) VALUES (50, 1), (51, 2), (52, 3);
+				INSERT INTO Country (ID, CountryCode) VALUES (1, 'CH'), (2, 'ZA');
+				INSERT INTO Link (ParentID, ChildID, ChildTableNameId) VALUES (50, 1, 7), (50, 2, 7), (51, 1, 7), (51, 2, 7), (52, 1, 7);");
+			var errors = new List<ErrorItem>();
+
+			new AfricanRegionTemplateFixer(errors).FixIssue(path);
+			Assert.Equal(new[] { "50-2", "51-1", "51-2", "52-1" }, Query(path, "SELECT ParentID, ChildID FROM Link ORDER BY ParentID, ChildID").Rows.Cast<DataRow>().Select(r => r[0] + "-" + r[1]));
+			new CountryToRegionAssignmentFixer(errors).FixIssue(path);
+
+			Assert.Empty(errors);
+			Assert.Equal(new[] { "50-2", "51-2", "52-1" }, Query(path, "SELECT ParentID, ChildID FROM Link ORDER BY ParentID, ChildID").Rows.Cast<DataRow>().Select(r => r[0] + "-" + r[1]));
+		}
+
+		[Fact]
+		public void CountryToRegionFixerWithoutADatabaseRecordsTheError()
+		{
+			var errors = new List<ErrorItem>();
+
+			new CountryToRegionAssignmentFixer(errors).FixIssue(string.Empty);
+
+			Assert.IsType<NullReferenceException>(errors.Single().Exception);
+		}
 	}
 }

@@ -20,5 +20,13 @@ namespace Tests
 			}
 			return path;
 		}
+
+		/// <summary>
+		/// The sample catalogue (article 100) and the test's own rows.
+		/// </summary>
+		public static string CreateSample(string rows = "")
+		{
+			return Create(System.IO.File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleCatalogue.sql")) + rows);
+		}
 	}
 }

@@ -21,8 +21,8 @@ namespace Structure.FixTools
 
         public void FixIssue(string pathToDatabaseToUpdate)
         {
-            // With an empty path _dba stays null, and the open call in the next step throws
-            // outside the try. The finally block then throws again on the close call.
+            // With an empty path _dba stays null; the open call then fails inside the try and is
+            // recorded as an error.
             InitializeFixer(pathToDatabaseToUpdate);
             RemoveReferenceBetweenAfricaAndSwitzerland();
         }
@@ -65,7 +65,7 @@ namespace Structure.FixTools
             }
             finally
             {
-                _dba.CloseDBConnection();
+                _dba?.CloseDBConnection();
             }
         }
 

@@ -10,7 +10,7 @@ namespace Structure.LUMsearchManufFeatures.Features
 	{
 		public IPdfProvider GetAdditionalPdfProvider()
 		{
-			throw new NotImplementedException();
+			return new RealDataPdfProvider();
 		}
 
 		public IApplicationImageProvider GetApplicationImageProvider()
@@ -25,12 +25,12 @@ namespace Structure.LUMsearchManufFeatures.Features
 
 		public ISketchImageProvider GetSketchImageProvider()
 		{
-			throw new NotImplementedException();
+			return new RealDataSketchImageProvider();
 		}
 
 		public IDeepLinkProvider GetDeepLingProvider()
 		{
-			throw new NotImplementedException();
+			return new RealDataDeepLinkProvider();
 		}
 
 		public IAdditionalProductImageProvider GetAdditionalProductImagesProvider()

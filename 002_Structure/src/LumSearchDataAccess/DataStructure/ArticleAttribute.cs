@@ -35,11 +35,11 @@ namespace Structure.LumSearchDataAccess.DataStructure
     public event PropertyChangedEventHandler PropertyChanged;
 
     /// <summary>
-    /// This body is empty, so change notifications from the subclasses raise no event.
+    /// Raises PropertyChanged for a change of the subclass's value.
     /// </summary>
     protected void OnDataChanged(string propertyName)
     {
-      
+      OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
     }
 
     protected virtual void OnPropertyChanged(PropertyChangedEventArgs e)

@@ -34,9 +34,8 @@ namespace Structure.LumSearchDataAccess.DataStructure
         RangeValue change = Value;
         _value = value;
 
-        // Notification and the _data update happen only when both Min and Max change. Changing
-        // just one bound leaves _data holding the old value.
-        if (change.Min != value.Min && change.Max != value.Max)
+        // Notification and the _data update happen when Min or Max changes.
+        if (change.Min != value.Min || change.Max != value.Max)
         {
           OnDataChanged("RangeValue");
           _data = Value;
