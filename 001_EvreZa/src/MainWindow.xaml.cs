@@ -112,7 +112,7 @@ namespace EvreZa
             if (!System.IO.File.Exists(_dbPath))
             {
                 MessageBox.Show(
-                    Properties.Resources.msgErrLoad,
+                    string.Format(Properties.Resources.msgErrLoad, string.Format(Properties.Resources.strFileNotFoundExceptionMessage, _dbPath)),
                     "Error occured.",
                     MessageBoxButton.OK,
                     MessageBoxImage.Error,
@@ -166,6 +166,20 @@ namespace EvreZa
 
             ProductDatasheet.PictureViewOtherProducts.List.SetValue(ScrollViewer.HorizontalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
             ProductDatasheet.PictureViewOtherProducts.List.SetValue(ScrollViewer.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Disabled);
+            SearchContainer.CriteriaChanged += SearchCriteriaChanged;
+            SearchContainer.ResetSearch += ResetSearch;
+            QuickSearchContainer.CriteriaChanged += SearchCriteriaChanged;
+            PictureViewFamilyOverview.ImageChanged += ClickOnFamilyImage;
+            PictureViewFamilyItems.ImageChanged += ClickOnSubFamilyImage;
+            ProductDatasheet.ImageChanged += FilterProductsByProduct;
+            PhotometryExporterControl.Hide += HideExporter;
+            PictureViewFamilyOverview.MouseMove += MoveProductPreview;
+            PictureViewFamilyItems.MouseMove += MoveProductPreview;
+            ProductDatasheet.PictureViewOtherProducts.MouseMove += MoveProductPreview;
+            PictureViewFamilyOverview.MouseLeave += HideProductPreview;
+            PictureViewFamilyItems.MouseLeave += HideProductPreview;
+            ProductDatasheet.PictureViewOtherProducts.MouseLeave += HideProductPreview;
+            ImageLogo.Source = ConvertToBitmapSource(Properties.Resources.Logo);
             #endregion
             #region PHOTOMETRY
             PhotometryExporterControl.DbPath = _dbPath;
@@ -203,7 +217,6 @@ namespace EvreZa
                 {
                     if (_bwSendArticlesToDx.CancellationPending)
                     {
-                        SendToDxCompleted(null, null);
                         dbToGetManufacturerData.CloseCon();
                         return;
                     }
@@ -222,7 +235,6 @@ namespace EvreZa
                 {
                     if (_bwSendArticlesToDx.CancellationPending)
                     {
-                        SendToDxCompleted(null, null);
                         dbToGetManufacturerData.CloseCon();
                         return;
                     }
@@ -505,7 +517,6 @@ namespace EvreZa
                 {
                     if (_bwExportPhotometries.CancellationPending)
                     {
-                        PhotometryExportCompleted(null, null);
                         exporter.CloseCon();
                         return;
                     }
@@ -718,7 +729,7 @@ namespace EvreZa
             SearchContainer.TextBlockLampWattage.Text = Properties.Resources.LampPower;
             SearchContainer.TextBlockDimension.Text = Properties.Resources.Dimension;
             SearchContainer.TextBlockLuminousFlux.Text = Properties.Resources.LuminousFlux;
-            SearchContainer.TextBlockColour.Text = Properties.Resources.labelSearchCrit10Text;
+            SearchContainer.TextBlockColour.Text = Properties.Resources.Colour;
             SearchContainer.TextBlockBeamAngle.Text = Properties.Resources.labelSearchCrit11Text;
 
             ProductDatasheet.txtCharacteristics.Text = Properties.Resources.Characteristics;
@@ -1144,6 +1155,13 @@ namespace EvreZa
                 _mouseWaitTimer.Start();
                 _isPreviewVisible = true;
             }
+        }
+
+        private void HideProductPreview(object sender, MouseEventArgs e)
+        {
+            _mouseWaitTimer.Stop();
+            _isPreviewVisible = false;
+            productPreviewGrid.Visibility = Visibility.Hidden;
         }
 
         private void ShowProductPreview(object sender, EventArgs e)

@@ -22,6 +22,7 @@ namespace EvreZa.Controls
             // Binds to itself so the XAML paths "DataSheet.X" resolve against the DataSheet
             // property.
             this.DataContext = this;
+            PictureViewOtherProducts.ImageChanged += FilterProducts;
         }
 
         public DataSheet DataSheet
