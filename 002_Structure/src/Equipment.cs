@@ -201,10 +201,7 @@ namespace Structure
 		/// <returns></returns>
 		public string CreateHash()
 		{
-			// NoLamps + TotalLoad.ToString() joins text and does not add numbers: 2 lamps at 58 W
-			// hash "258". 25 lamps at 8 W give the same text, and the load format follows the
-			// current culture.
-			return MD5Hash.ComputeHash(NoLamps + TotalLoad.ToString());
+			return MD5Hash.ComputeHash(NoLamps + "x" + TotalLoad.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 }

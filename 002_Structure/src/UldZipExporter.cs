@@ -126,8 +126,7 @@ namespace Structure
 		{
             if (Helper.CreateUldFileName(article, out string zipFileName))
 			{
-				// Replace changes every "uld" in the name, not only the extension.
-				return Path.Combine(_folderPath, zipFileName.Replace("uld", "zip"));
+				return Path.Combine(_folderPath, Path.ChangeExtension(zipFileName, "zip"));
 			}
 
 			zipFileName = Helper.CreateProperFileName(article.GetName(0));
