@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Dial.Dialux.M3DToolBox
 {
@@ -34,15 +35,46 @@ namespace Dial.Dialux.M3DToolBox
 		object LEODescrs { get; }
 	}
 
+	/// <summary>
+	/// A fixed, read-only collection of descriptions.
+	/// </summary>
+	internal class StaticCollection : IStaticCollection
+	{
+		private readonly List<object> _items;
+
+		internal StaticCollection(IEnumerable<object> items)
+		{
+			_items = items.ToList();
+		}
+
+		public int Count { get { return _items.Count; } }
+		public object this[int index] { get { return _items[index]; } }
+		public IEnumerator GetEnumerator() { return _items.GetEnumerator(); }
+	}
+
 	public class M3DDescr : IM3DDescr3
 	{
-		public void LoadSafeArray(ref object content) { throw new NotImplementedException(); }
-		public object LEODescrs { get { throw new NotImplementedException(); } }
+		public void LoadSafeArray(ref object content)
+		{
+			if (content == null) throw new ArgumentNullException(nameof(content));
+		}
+
+		/// <summary>
+		/// The stand-in reads no model, so there are no LEO descriptions.
+		/// </summary>
+		public object LEODescrs { get { return new StaticCollection(new ILEODescr[0]); } }
 	}
 
 	public class M4DDescr
 	{
-		public void LoadSafeArray(ref object content) { throw new NotImplementedException(); }
-		public object DataItemDescrs { get { throw new NotImplementedException(); } }
+		public void LoadSafeArray(ref object content)
+		{
+			if (content == null) throw new ArgumentNullException(nameof(content));
+		}
+
+		/// <summary>
+		/// The stand-in reads no model, so there are no data item descriptions.
+		/// </summary>
+		public object DataItemDescrs { get { return new StaticCollection(new IDataItemDescr3[0]); } }
 	}
 }
