@@ -157,5 +157,22 @@ namespace Tests
 			Assert.NotEqual(new Equipment(1, 2, 58).CreateHash(), new Equipment(2, 25, 8).CreateHash());
 			Assert.Equal(new Equipment(1, 2, 58).CreateHash(), new Equipment(3, 2, 58).CreateHash());
 		}
+	
+		[Fact]
+		public void TestSendsGetADecreasingNegativeArticleIdAndTheLanguagesOfTheArticle()
+		{
+			string project = HostProject();
+			var article = Load(TestDatabase.CreateSample(), 100);
+
+			ULDEngine.CreateTestULDAndSendToProject(article);
+			ULDEngine.CreateTestULDAndSendToProject(article);
+
+			var ids = Directory.GetFiles(project, "*.uld").OrderBy(f => f)
+				.Select(f => ((IProduct5)ReadProduct(System.IO.File.ReadAllBytes(f))).ArticleID).ToArray();
+			Assert.True(ids[0] < 0);
+			Assert.Equal(ids[0] - 1, ids[1]);
+			Assert.Equal(new[] { 0 }, ULDEngine.GetCompleteLanguages(article).ToArray());
+			Assert.Equal(new[] { 0, 1031 }, ULDEngine.GetAllLanguageIds(article).OrderBy(l => l).ToArray());
+		}
 	}
 }
