@@ -6,26 +6,12 @@ namespace Tests
 {
 	public class CatalogueTests
 	{
-		private static Article Load(string path, int language)
-		{
-			var dba = new DBA(path);
-			dba.OpenDBConnection();
-			try
-			{
-				return dba.GetLuminaireUsingFileCache(100, language);
-			}
-			finally
-			{
-				dba.CloseDBConnection();
-			}
-		}
-
 		[Theory]
 		[InlineData(0, "Sample downlight", "Frosted cover")]
 		[InlineData(1031, "Beispiel-Downlight", "Satinierte Abdeckung")]
 		public void ArticleLoadsWithItsDataItemsInTheRequestedLanguage(int language, string name, string filterName)
 		{
-			var article = Load(TestDatabase.CreateSample(), language);
+			var article = TestDatabase.LoadArticle(TestDatabase.CreateSample(), 100, language);
 
 			Assert.Equal(name, article.GetName());
 			Assert.Equal("SL-100", article.GetNumber());

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Dial.Data.OleDatabases;
+using Structure;
 
 namespace Tests
 {
@@ -27,6 +28,23 @@ namespace Tests
 		public static string CreateSample(string rows = "")
 		{
 			return Create(System.IO.File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleCatalogue.sql")) + rows);
+		}
+
+		/// <summary>
+		/// Loads an article of the database as the program does.
+		/// </summary>
+		public static Article LoadArticle(string path, int articleNodeId, int language = 0)
+		{
+			var dba = new DBA(path);
+			dba.OpenDBConnection();
+			try
+			{
+				return dba.GetLuminaireUsingFileCache(articleNodeId, language);
+			}
+			finally
+			{
+				dba.CloseDBConnection();
+			}
 		}
 	}
 }

@@ -20,20 +20,6 @@ namespace Tests
 			INSERT INTO LanguageDependentInfoLink (ParentID, ChildID) VALUES (200, 70), (200, 71);
 			INSERT INTO Link (ParentID, ChildID, ChildTableNameId) VALUES (210, 1, 5);";
 
-		private static Article Load(string path, int articleNodeId)
-		{
-			var dba = new DBA(path);
-			dba.OpenDBConnection();
-			try
-			{
-				return dba.GetLuminaireUsingFileCache(articleNodeId, 0);
-			}
-			finally
-			{
-				dba.CloseDBConnection();
-			}
-		}
-
 		private static string HostProject()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "evreza-host-" + Guid.NewGuid().ToString("N"));
@@ -52,7 +38,7 @@ namespace Tests
 		{
 			string project = HostProject();
 
-			ULDEngine.CreateULDAndSendToProject(Load(TestDatabase.CreateSample(), 100), false);
+			ULDEngine.CreateULDAndSendToProject(TestDatabase.LoadArticle(TestDatabase.CreateSample(), 100), false);
 
 			var product = ReadProduct(System.IO.File.ReadAllBytes(Directory.GetFiles(project, "*.uld").Single()));
 			Assert.Equal("Sample downlight", product.get_ArticleName());
@@ -82,7 +68,7 @@ namespace Tests
 		public void SendWithSelectedEquipmentKeepsOnlyThatEquipmentsLampData()
 		{
 			string project = HostProject();
-			var article = Load(TestDatabase.CreateSample(), 100);
+			var article = TestDatabase.LoadArticle(TestDatabase.CreateSample(), 100);
 
 			ULDEngine.CreateULDAndSendToProjectWithSelectedEquipment(article, article.GetEquipments().Single(e => e.ID == 129), false);
 
@@ -94,7 +80,7 @@ namespace Tests
 		[Fact]
 		public void SavedFileAndReturnedSafeArrayHoldTheSameProduct()
 		{
-			var article = Load(TestDatabase.CreateSample(), 100);
+			var article = TestDatabase.LoadArticle(TestDatabase.CreateSample(), 100);
 			string file = Path.GetTempFileName();
 
 			ULDEngine.CreateULDAndSaveToFile(article, file);
@@ -113,7 +99,7 @@ namespace Tests
 			photometry.BinaryContent = Encoding.ASCII.GetBytes(string.Join("\r\n", lines.Take(lines.Length - 19).Concat(Enumerable.Repeat("0", 19))) + "\r\n");
 			dba.SaveFile(photometry, false);
 			dba.CloseDBConnection();
-			var article = Load(path, 100);
+			var article = TestDatabase.LoadArticle(path, 100);
 			string project = HostProject();
 
 			Assert.True(ULDEngine.HasArticleInvalidPhotometries(article));
@@ -162,7 +148,7 @@ namespace Tests
 		public void TestSendsGetADecreasingNegativeArticleIdAndTheLanguagesOfTheArticle()
 		{
 			string project = HostProject();
-			var article = Load(TestDatabase.CreateSample(), 100);
+			var article = TestDatabase.LoadArticle(TestDatabase.CreateSample(), 100);
 
 			ULDEngine.CreateTestULDAndSendToProject(article);
 			ULDEngine.CreateTestULDAndSendToProject(article);

@@ -19,9 +19,11 @@ namespace Structure
 		/// <summary>Language-dependent information type of a description.</summary>
 		private const int DescriptionInfoType = 2;
 
+		private StructureRepository _repository;
+
 		private StructureRepository Repository
 		{
-			get { return new StructureRepository(this); }
+			get { return _repository ?? (_repository = new StructureRepository(this)); }
 		}
 
 		/// <summary>

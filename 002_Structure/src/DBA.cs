@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.OleDb;
 using Dial.Data.OleDatabases;
 using Structure.LumSearchDataAccess;
+using Structure.Repositories;
 using StructureEnums;
 
 namespace Structure
@@ -136,55 +136,40 @@ namespace Structure
 		/// </summary>
 		public void CreateLink(int parentId, TableNames parentTable, int childId, TableNames childTable, int linkType, bool transaction = false)
 		{
-			var parameters = Parameters(parentId, childId);
-			string sql;
 			if (childTable == TableNames.Node)
 			{
-				sql = "INSERT INTO NodeLink (ParentID, ChildID, LinkTypeID) VALUES ([ParentID:], [ChildID:], [LinkTypeID:])";
+				ExecuteDBNonQuery("INSERT INTO NodeLink (ParentID, ChildID, LinkTypeID) VALUES ([ParentID:], [ChildID:], [LinkTypeID:])",
+					StructureRepository.Parameters(parentId, childId, linkType), transaction);
 			}
 			else if (childTable == TableNames.LanguageDependentInfo)
 			{
-				sql = "INSERT INTO LanguageDependentInfoLink (ParentID, ChildID) VALUES ([ParentID:], [ChildID:])";
+				ExecuteDBNonQuery("INSERT INTO LanguageDependentInfoLink (ParentID, ChildID) VALUES ([ParentID:], [ChildID:])",
+					StructureRepository.Parameters(parentId, childId), transaction);
 			}
 			else
 			{
-				sql = "INSERT INTO Link (ParentID, ChildID, ChildTableNameId, LinkTypeID) VALUES ([ParentID:], [ChildID:], [ChildTableNameId:], [LinkTypeID:])";
-				parameters.Add(new OleDatabaseCommandParameter("[ChildTableNameId:]", OleDbType.Integer, (int)childTable));
+				ExecuteDBNonQuery("INSERT INTO Link (ParentID, ChildID, ChildTableNameId, LinkTypeID) VALUES ([ParentID:], [ChildID:], [ChildTableNameId:], [LinkTypeID:])",
+					StructureRepository.Parameters(parentId, childId, (int)childTable, linkType), transaction);
 			}
-			if (childTable != TableNames.LanguageDependentInfo)
-			{
-				parameters.Add(new OleDatabaseCommandParameter("[LinkTypeID:]", OleDbType.Integer, linkType));
-			}
-			ExecuteDBNonQuery(sql, parameters, transaction);
 		}
 
 		public void DeleteLink(int parentId, TableNames parentTable, int childId, TableNames childTable, bool transaction)
 		{
-			var parameters = Parameters(parentId, childId);
-			string sql;
 			if (childTable == TableNames.Node)
 			{
-				sql = "DELETE FROM NodeLink WHERE ParentID = [ParentID:] AND ChildID = [ChildID:]";
+				ExecuteDBNonQuery("DELETE FROM NodeLink WHERE ParentID = [ParentID:] AND ChildID = [ChildID:]",
+					StructureRepository.Parameters(parentId, childId), transaction);
 			}
 			else if (childTable == TableNames.LanguageDependentInfo)
 			{
-				sql = "DELETE FROM LanguageDependentInfoLink WHERE ParentID = [ParentID:] AND ChildID = [ChildID:]";
+				ExecuteDBNonQuery("DELETE FROM LanguageDependentInfoLink WHERE ParentID = [ParentID:] AND ChildID = [ChildID:]",
+					StructureRepository.Parameters(parentId, childId), transaction);
 			}
 			else
 			{
-				sql = "DELETE FROM Link WHERE ParentID = [ParentID:] AND ChildID = [ChildID:] AND ChildTableNameId = [ChildTableNameId:]";
-				parameters.Add(new OleDatabaseCommandParameter("[ChildTableNameId:]", OleDbType.Integer, (int)childTable));
+				ExecuteDBNonQuery("DELETE FROM Link WHERE ParentID = [ParentID:] AND ChildID = [ChildID:] AND ChildTableNameId = [ChildTableNameId:]",
+					StructureRepository.Parameters(parentId, childId, (int)childTable), transaction);
 			}
-			ExecuteDBNonQuery(sql, parameters, transaction);
-		}
-
-		private static OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter> Parameters(int parentId, int childId)
-		{
-			return new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>
-			{
-				new OleDatabaseCommandParameter("[ParentID:]", OleDbType.Integer, parentId),
-				new OleDatabaseCommandParameter("[ChildID:]", OleDbType.Integer, childId)
-			};
 		}
 	}
 }

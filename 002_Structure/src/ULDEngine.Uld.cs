@@ -33,7 +33,7 @@ namespace Structure
 					product.set_ArticleNo((short)language, luminaire.GetNumber(language));
 				}
 
-				int leoId = Enumerable.Range(0, product.NrDataItems).Sum(i => ((IDataItemDisp8)product.get_DataItem(i)).GetLeos().Count);
+				int leoId = product.GetLeos().Count;
 				foreach (DataItem structureDataItem in GetDataItems(luminaire))
 				{
 					IDataItemDisp8 uldDataItem = new DataItemClass();
