@@ -33,6 +33,7 @@ namespace Tests
 			Assert.Equal("LED-Einbaudownlight", Value(table, "Article", "DescriptionText"));
 			Assert.Equal("60°", Value(table, "Article", "AdditionalText1"));
 			Assert.Equal("0.2;0.2;0.1", Value(table, "Article", "DimensionOfFirstDataItem"));
+			Assert.Equal("150", Value(table, "Article", "AdditionalPicture", "Id"));
 			Assert.Equal("Downlights", Value(table, "Group2", "Name"));
 			Assert.Equal("301", Value(table, "Group2", "Name", "ParentId"));
 			Assert.Equal("LED", Value(table, "Group9", "Name"));

@@ -622,9 +622,9 @@ namespace EvreZa
                     // IndexOutOfRangeException. For example, "120;80;45.5" gives X=120, Y=80,
                     // Z=45.5.
                     string[] dimensions = dataRow[columnName: "Value"].ToString().Split(';');
-                    item.Dimension.X = Math.Round(value: (double)float.Parse(s: dimensions[0]), digits: 3);
-                    item.Dimension.Y = Math.Round(value: (double)float.Parse(s: dimensions[1]), digits: 3);
-                    item.Dimension.Z = Math.Round(value: (double)float.Parse(s: dimensions[2]), digits: 3);
+                    item.Dimension.X = Math.Round(value: (double)float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    item.Dimension.Y = Math.Round(value: (double)float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    item.Dimension.Z = Math.Round(value: (double)float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                     break;
                 case "AdditionalText1":
                     item.BeamAngle = dataRow[columnName: "Value"].ToString();
@@ -733,7 +733,7 @@ namespace EvreZa
         }
 
         /// <summary>
-        /// Gets the article data: name, number, description, size and picture.
+        /// Gets the article data: name, number, description, size, picture and additional picture.
         /// </summary>
         /// <param name="dataRow">The data row.</param>
         /// <param name="dataSheet">The data sheet.</param>
@@ -753,13 +753,16 @@ namespace EvreZa
                 case "DimensionOfFirstDataItem":
                     string[] dimensions = dataRow[columnName: "Value"].ToString().Split(';');
                     dataSheet.Size = new Vector3(
-                        x: Math.Round(value: (double)float.Parse(s: dimensions[0]), digits: 3),
-                        y: Math.Round(value: (double)float.Parse(s: dimensions[1]), digits: 3),
-                        z: Math.Round(value: (double)float.Parse(s: dimensions[2]), digits: 3));
+                        x: Math.Round(value: (double)float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3),
+                        y: Math.Round(value: (double)float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3),
+                        z: Math.Round(value: (double)float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3));
                     break;
                 case "Picture":
                     dataSheet.PictureId = (int)dataRow[columnName: "Id"];
                     dataSheet.Picture = this.GetPicture(fileId: dataSheet.PictureId);
+                    break;
+                case "AdditionalPicture":
+                    dataSheet.AdditionalPicture = this.GetPicture(fileId: (int)dataRow[columnName: "Id"]);
                     break;
                 default:
                     break;
@@ -957,9 +960,9 @@ namespace EvreZa
                 if (!testingList.Contains(item: rawDimension))
                 {
                     Vector3 newItem = new Vector3();
-                    newItem.X = Math.Round(value: (double)float.Parse(s: dimensions[0]), digits: 3);
-                    newItem.Y = Math.Round(value: (double)float.Parse(s: dimensions[1]), digits: 3);
-                    newItem.Z = Math.Round(value: (double)float.Parse(s: dimensions[2]), digits: 3);
+                    newItem.X = Math.Round(value: (double)float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    newItem.Y = Math.Round(value: (double)float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    newItem.Z = Math.Round(value: (double)float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                     returnDimensions.Add(item: newItem);
                     testingList.Add(item: rawDimension);
                 }

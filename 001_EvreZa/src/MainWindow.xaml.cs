@@ -522,12 +522,13 @@ namespace EvreZa
                     }
 
                     workingList.Add(articleNodeIds[index]);
-                    // Ids are collected and exported once the list holds a multiple of five, or
+                    // Ids are collected and exported in batches of five, or
                     // when the last id has been added. Progress uses the index before the step.
                     // Example: with 12 ids, index 4 reports 33 and index 11 reports 91.
                     if (workingList.Count % 5 == 0 || index + 1 == articleNodeIds.Count)
                     {
                         exporter.ExportPhotometries(workingList, 0, path, Properties.Resources.ManufName, pt, false);
+                        workingList.Clear();
                         _bwExportPhotometries.ReportProgress((int)(((double)index / (double)articleNodeIds.Count) * 100));
                     }
                 }
@@ -1013,21 +1014,16 @@ namespace EvreZa
                 categoryBeamAngles.Sort();
 
                 // Beam angles are sorted by number, not as text, so "10" comes before "9" no
-                // longer applies. Example: "24", "10", "wide" gives 10, 24, wide. Any text that
-                // does not parse becomes double.MaxValue and sorts last. Only the last such text
-                // is remembered, so every non-numeric entry is shown with that one text.
+                // longer applies. Example: "24", "10", "wide" gives 10, 24, wide. Each text that
+                // does not parse is shown once, as itself, after the numbers.
                 List<double> beamAngleNumbers = new List<double>();
-                string beamAngleString = String.Empty;
+                List<string> beamAngleStrings = new List<string>();
                 //bring beam angles into ascending order 
                 foreach (string beamAngle in categoryBeamAngles)
                 {
                     double angle;
                     if (double.TryParse(beamAngle, out angle)) beamAngleNumbers.Add(angle);
-                    else
-                    {
-                        beamAngleNumbers.Add(double.MaxValue);
-                        beamAngleString = beamAngle;
-                    }
+                    else beamAngleStrings.Add(beamAngle);
                 }
 
                 beamAngleNumbers.Sort();
@@ -1042,11 +1038,8 @@ namespace EvreZa
                 foreach (string mountingType in categoryMountingTypes) SearchContainer.ListViewMountingType.Items.Add(mountingType);
                 foreach (string lightDistribution in categoryLightDistributions) SearchContainer.ListViewLightDistribution.Items.Add(lightDistribution);
                 foreach (string categoryDimension in filledDimensions) SearchContainer.ListViewDimension.Items.Add(categoryDimension.Replace(";", " x "));
-                foreach (double beamAngle in beamAngleNumbers)
-                {
-                    if (beamAngle == double.MaxValue) SearchContainer.ListViewBeamAngle.Items.Add(beamAngleString);
-                    else SearchContainer.ListViewBeamAngle.Items.Add(beamAngle.ToString());
-                }
+                foreach (double beamAngle in beamAngleNumbers) SearchContainer.ListViewBeamAngle.Items.Add(beamAngle.ToString());
+                foreach (string beamAngle in beamAngleStrings) SearchContainer.ListViewBeamAngle.Items.Add(beamAngle);
                 foreach (string categoryTypologyIndex in categoryTypologyIndices) SearchContainer.ListViewTypology.Items.Add(categoryTypologyIndex);
                 foreach (string categoryColour in categoryColours) SearchContainer.ListViewColour.Items.Add(categoryColour);
                 foreach (string categoryLampType in categoryLampTypes) SearchContainer.ListViewLampType.Items.Add(categoryLampType);

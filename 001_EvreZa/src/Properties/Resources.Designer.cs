@@ -12,7 +12,7 @@ namespace EvreZa.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
+    public class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -26,7 +26,7 @@ namespace EvreZa.Properties {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvreZa.Properties.Resources", typeof(Resources).Assembly);
@@ -41,7 +41,7 @@ namespace EvreZa.Properties {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,7 +53,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Total number of products that match the following family/subfamily/manufacturer combination.
         /// </summary>
-        internal static string AllLuminairesInSubFamily {
+        public static string AllLuminairesInSubFamily {
             get {
                 return ResourceManager.GetString("AllLuminairesInSubFamily", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
         /// </summary>
-        internal static System.Drawing.Icon draderex {
+        public static System.Drawing.Icon draderex {
             get {
                 object obj = ResourceManager.GetObject("draderex", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
@@ -72,7 +72,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Article No..
         /// </summary>
-        internal static string ArticleNumber {
+        public static string ArticleNumber {
             get {
                 return ResourceManager.GetString("ArticleNumber", resourceCulture);
             }
@@ -81,7 +81,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Article No..
         /// </summary>
-        internal static string ArticleNumberQuicksearch {
+        public static string ArticleNumberQuicksearch {
             get {
                 return ResourceManager.GetString("ArticleNumberQuicksearch", resourceCulture);
             }
@@ -90,7 +90,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Search.
         /// </summary>
-        internal static string buttonStartArticleNumberSearchQuicksearchText {
+        public static string buttonStartArticleNumberSearchQuicksearchText {
             get {
                 return ResourceManager.GetString("buttonStartArticleNumberSearchQuicksearchText", resourceCulture);
             }
@@ -99,7 +99,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Search.
         /// </summary>
-        internal static string buttonStartAtricleNoSearchText {
+        public static string buttonStartAtricleNoSearchText {
             get {
                 return ResourceManager.GetString("buttonStartAtricleNoSearchText", resourceCulture);
             }
@@ -108,7 +108,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Luminaire.
         /// </summary>
-        internal static string buttonTab0Text {
+        public static string buttonTab0Text {
             get {
                 return ResourceManager.GetString("buttonTab0Text", resourceCulture);
             }
@@ -117,7 +117,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Lamp.
         /// </summary>
-        internal static string buttonTab1Text {
+        public static string buttonTab1Text {
             get {
                 return ResourceManager.GetString("buttonTab1Text", resourceCulture);
             }
@@ -126,7 +126,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Sensor.
         /// </summary>
-        internal static string buttonTab2Text {
+        public static string buttonTab2Text {
             get {
                 return ResourceManager.GetString("buttonTab2Text", resourceCulture);
             }
@@ -135,7 +135,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
-        internal static string Cancel {
+        public static string Cancel {
             get {
                 return ResourceManager.GetString("Cancel", resourceCulture);
             }
@@ -144,7 +144,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Characteristics.
         /// </summary>
-        internal static string Characteristics {
+        public static string Characteristics {
             get {
                 return ResourceManager.GetString("Characteristics", resourceCulture);
             }
@@ -153,7 +153,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Colour.
         /// </summary>
-        internal static string Colour {
+        public static string Colour {
             get {
                 return ResourceManager.GetString("Colour", resourceCulture);
             }
@@ -162,7 +162,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Name.
         /// </summary>
-        internal static string columnDescrText {
+        public static string columnDescrText {
             get {
                 return ResourceManager.GetString("columnDescrText", resourceCulture);
             }
@@ -171,7 +171,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Luminous flux [lm] &lt;input value&gt;.
         /// </summary>
-        internal static string columnFluxText {
+        public static string columnFluxText {
             get {
                 return ResourceManager.GetString("columnFluxText", resourceCulture);
             }
@@ -180,7 +180,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Nr. / Type.
         /// </summary>
-        internal static string columnLampText {
+        public static string columnLampText {
             get {
                 return ResourceManager.GetString("columnLampText", resourceCulture);
             }
@@ -189,7 +189,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Power [W] / Power density W/lm.
         /// </summary>
-        internal static string columnPowerText {
+        public static string columnPowerText {
             get {
                 return ResourceManager.GetString("columnPowerText", resourceCulture);
             }
@@ -198,7 +198,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Create new folder.
         /// </summary>
-        internal static string CreateNewFolder {
+        public static string CreateNewFolder {
             get {
                 return ResourceManager.GetString("CreateNewFolder", resourceCulture);
             }
@@ -207,7 +207,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Part.
         /// </summary>
-        internal static string DataItemPartText {
+        public static string DataItemPartText {
             get {
                 return ResourceManager.GetString("DataItemPartText", resourceCulture);
             }
@@ -216,7 +216,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to en.
         /// </summary>
-        internal static string DefaultDbLanguage {
+        public static string DefaultDbLanguage {
             get {
                 return ResourceManager.GetString("DefaultDbLanguage", resourceCulture);
             }
@@ -225,7 +225,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to English.
         /// </summary>
-        internal static string DefaultGuiLanguage {
+        public static string DefaultGuiLanguage {
             get {
                 return ResourceManager.GetString("DefaultGuiLanguage", resourceCulture);
             }
@@ -234,7 +234,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Dimension.
         /// </summary>
-        internal static string Dimension {
+        public static string Dimension {
             get {
                 return ResourceManager.GetString("Dimension", resourceCulture);
             }
@@ -243,7 +243,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Dimensions.
         /// </summary>
-        internal static string Dimensions {
+        public static string Dimensions {
             get {
                 return ResourceManager.GetString("Dimensions", resourceCulture);
             }
@@ -252,7 +252,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Export.
         /// </summary>
-        internal static string Export {
+        public static string Export {
             get {
                 return ResourceManager.GetString("Export", resourceCulture);
             }
@@ -261,7 +261,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Export format.
         /// </summary>
-        internal static string ExportFormat {
+        public static string ExportFormat {
             get {
                 return ResourceManager.GetString("ExportFormat", resourceCulture);
             }
@@ -270,7 +270,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Family.
         /// </summary>
-        internal static string Family {
+        public static string Family {
             get {
                 return ResourceManager.GetString("Family", resourceCulture);
             }
@@ -279,7 +279,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Height.
         /// </summary>
-        internal static string Height {
+        public static string Height {
             get {
                 return ResourceManager.GetString("Height", resourceCulture);
             }
@@ -288,7 +288,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Add to Database.
         /// </summary>
-        internal static string labelAddToDatabaseText {
+        public static string labelAddToDatabaseText {
             get {
                 return ResourceManager.GetString("labelAddToDatabaseText", resourceCulture);
             }
@@ -297,7 +297,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Add to DIALux.
         /// </summary>
-        internal static string labelAddToProjectText {
+        public static string labelAddToProjectText {
             get {
                 return ResourceManager.GetString("labelAddToProjectText", resourceCulture);
             }
@@ -306,7 +306,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Back.
         /// </summary>
-        internal static string labelBackText {
+        public static string labelBackText {
             get {
                 return ResourceManager.GetString("labelBackText", resourceCulture);
             }
@@ -315,7 +315,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to layout selection.
         /// </summary>
-        internal static string labelPageSelectorText {
+        public static string labelPageSelectorText {
             get {
                 return ResourceManager.GetString("labelPageSelectorText", resourceCulture);
             }
@@ -324,7 +324,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Reset Search Results.
         /// </summary>
-        internal static string labelResetSearchText {
+        public static string labelResetSearchText {
             get {
                 return ResourceManager.GetString("labelResetSearchText", resourceCulture);
             }
@@ -333,7 +333,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Motif/Motif group.
         /// </summary>
-        internal static string labelSearchCrit0Text {
+        public static string labelSearchCrit0Text {
             get {
                 return ResourceManager.GetString("labelSearchCrit0Text", resourceCulture);
             }
@@ -342,7 +342,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Luminous flux.
         /// </summary>
-        internal static string labelSearchCrit10Text {
+        public static string labelSearchCrit10Text {
             get {
                 return ResourceManager.GetString("labelSearchCrit10Text", resourceCulture);
             }
@@ -351,7 +351,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Light emission .
         /// </summary>
-        internal static string labelSearchCrit11Text {
+        public static string labelSearchCrit11Text {
             get {
                 return ResourceManager.GetString("labelSearchCrit11Text", resourceCulture);
             }
@@ -360,7 +360,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Family.
         /// </summary>
-        internal static string labelSearchCrit2Text {
+        public static string labelSearchCrit2Text {
             get {
                 return ResourceManager.GetString("labelSearchCrit2Text", resourceCulture);
             }
@@ -369,7 +369,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select datasheet view.
         /// </summary>
-        internal static string labelSelectDatasheetViewText {
+        public static string labelSelectDatasheetViewText {
             get {
                 return ResourceManager.GetString("labelSelectDatasheetViewText", resourceCulture);
             }
@@ -378,7 +378,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select family view.
         /// </summary>
-        internal static string labelSelectFamilyViewText {
+        public static string labelSelectFamilyViewText {
             get {
                 return ResourceManager.GetString("labelSelectFamilyViewText", resourceCulture);
             }
@@ -387,7 +387,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select product view.
         /// </summary>
-        internal static string labelSelectProductViewText {
+        public static string labelSelectProductViewText {
             get {
                 return ResourceManager.GetString("labelSelectProductViewText", resourceCulture);
             }
@@ -396,7 +396,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select subfamily view.
         /// </summary>
-        internal static string labelSelectSubfamilyViewText {
+        public static string labelSelectSubfamilyViewText {
             get {
                 return ResourceManager.GetString("labelSelectSubfamilyViewText", resourceCulture);
             }
@@ -405,7 +405,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to    Lamps Power.
         /// </summary>
-        internal static string LampPower {
+        public static string LampPower {
             get {
                 return ResourceManager.GetString("LampPower", resourceCulture);
             }
@@ -414,7 +414,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Lamps.
         /// </summary>
-        internal static string Lamps {
+        public static string Lamps {
             get {
                 return ResourceManager.GetString("Lamps", resourceCulture);
             }
@@ -423,7 +423,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Lamp Type.
         /// </summary>
-        internal static string LampType {
+        public static string LampType {
             get {
                 return ResourceManager.GetString("LampType", resourceCulture);
             }
@@ -432,7 +432,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Lenght.
         /// </summary>
-        internal static string Length {
+        public static string Length {
             get {
                 return ResourceManager.GetString("Length", resourceCulture);
             }
@@ -441,7 +441,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Light distribution.
         /// </summary>
-        internal static string LightDistribution {
+        public static string LightDistribution {
             get {
                 return ResourceManager.GetString("LightDistribution", resourceCulture);
             }
@@ -450,7 +450,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Remove Selection.
         /// </summary>
-        internal static string listItemRemoveSelectionText {
+        public static string listItemRemoveSelectionText {
             get {
                 return ResourceManager.GetString("listItemRemoveSelectionText", resourceCulture);
             }
@@ -459,7 +459,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Logo {
+        public static System.Drawing.Bitmap Logo {
             get {
                 object obj = ResourceManager.GetObject("Logo", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -469,7 +469,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Luminaire.
         /// </summary>
-        internal static string Luminaire {
+        public static string Luminaire {
             get {
                 return ResourceManager.GetString("Luminaire", resourceCulture);
             }
@@ -478,7 +478,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Luminaires.
         /// </summary>
-        internal static string Luminaires {
+        public static string Luminaires {
             get {
                 return ResourceManager.GetString("Luminaires", resourceCulture);
             }
@@ -487,7 +487,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Luminous flux.
         /// </summary>
-        internal static string LuminousFlux {
+        public static string LuminousFlux {
             get {
                 return ResourceManager.GetString("LuminousFlux", resourceCulture);
             }
@@ -496,7 +496,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap Manuf {
+        public static System.Drawing.Bitmap Manuf {
             get {
                 object obj = ResourceManager.GetObject("Manuf", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -506,7 +506,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Manufacturer.
         /// </summary>
-        internal static string ManufName {
+        public static string ManufName {
             get {
                 return ResourceManager.GetString("ManufName", resourceCulture);
             }
@@ -515,7 +515,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Mounting Location.
         /// </summary>
-        internal static string MountingLocation {
+        public static string MountingLocation {
             get {
                 return ResourceManager.GetString("MountingLocation", resourceCulture);
             }
@@ -524,7 +524,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Mounting Type.
         /// </summary>
-        internal static string MountingType {
+        public static string MountingType {
             get {
                 return ResourceManager.GetString("MountingType", resourceCulture);
             }
@@ -533,7 +533,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Could not select any object in the dialux planning tool.
         /// </summary>
-        internal static string msgErrCouldNotSendToDx {
+        public static string msgErrCouldNotSendToDx {
             get {
                 return ResourceManager.GetString("msgErrCouldNotSendToDx", resourceCulture);
             }
@@ -542,7 +542,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Error.
         /// </summary>
-        internal static string msgErrCouldNotSendToDxTit {
+        public static string msgErrCouldNotSendToDxTit {
             get {
                 return ResourceManager.GetString("msgErrCouldNotSendToDxTit", resourceCulture);
             }
@@ -551,7 +551,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to The function is not available at this time.
         /// </summary>
-        internal static string msgErrFuncNotAvailable {
+        public static string msgErrFuncNotAvailable {
             get {
                 return ResourceManager.GetString("msgErrFuncNotAvailable", resourceCulture);
             }
@@ -560,7 +560,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Warning.
         /// </summary>
-        internal static string msgErrFuncNotAvailableTit {
+        public static string msgErrFuncNotAvailableTit {
             get {
                 return ResourceManager.GetString("msgErrFuncNotAvailableTit", resourceCulture);
             }
@@ -572,7 +572,7 @@ namespace EvreZa.Properties {
         ///(Error message:
         ///{0}).
         /// </summary>
-        internal static string msgErrLoad {
+        public static string msgErrLoad {
             get {
                 return ResourceManager.GetString("msgErrLoad", resourceCulture);
             }
@@ -581,7 +581,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please close the running evreza session.
         /// </summary>
-        internal static string msgInfoCatalogueRunning {
+        public static string msgInfoCatalogueRunning {
             get {
                 return ResourceManager.GetString("msgInfoCatalogueRunning", resourceCulture);
             }
@@ -590,7 +590,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Info.
         /// </summary>
-        internal static string msgInfoCatalogueRunningTit {
+        public static string msgInfoCatalogueRunningTit {
             get {
                 return ResourceManager.GetString("msgInfoCatalogueRunningTit", resourceCulture);
             }
@@ -599,7 +599,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to No products found.
         /// </summary>
-        internal static string NoProductsFound {
+        public static string NoProductsFound {
             get {
                 return ResourceManager.GetString("NoProductsFound", resourceCulture);
             }
@@ -608,7 +608,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Optical.
         /// </summary>
-        internal static string Optical {
+        public static string Optical {
             get {
                 return ResourceManager.GetString("Optical", resourceCulture);
             }
@@ -617,7 +617,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Remove Selection.
         /// </summary>
-        internal static string RemoveSelection {
+        public static string RemoveSelection {
             get {
                 return ResourceManager.GetString("RemoveSelection", resourceCulture);
             }
@@ -626,7 +626,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Search.
         /// </summary>
-        internal static string Search {
+        public static string Search {
             get {
                 return ResourceManager.GetString("Search", resourceCulture);
             }
@@ -635,7 +635,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Byte[].
         /// </summary>
-        internal static byte[] SearchTableProfile {
+        public static byte[] SearchTableProfile {
             get {
                 object obj = ResourceManager.GetObject("SearchTableProfile", resourceCulture);
                 return ((byte[])(obj));
@@ -645,7 +645,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select folder.
         /// </summary>
-        internal static string SelectFolder {
+        public static string SelectFolder {
             get {
                 return ResourceManager.GetString("SelectFolder", resourceCulture);
             }
@@ -654,7 +654,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Couldn&apos;t find {0}..
         /// </summary>
-        internal static string strFileNotFoundExceptionMessage {
+        public static string strFileNotFoundExceptionMessage {
             get {
                 return ResourceManager.GetString("strFileNotFoundExceptionMessage", resourceCulture);
             }
@@ -663,7 +663,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to SubFamily.
         /// </summary>
-        internal static string SubFamily {
+        public static string SubFamily {
             get {
                 return ResourceManager.GetString("SubFamily", resourceCulture);
             }
@@ -672,16 +672,16 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Type Number.
         /// </summary>
-        internal static string TypologyIndex {
+        public static string TypologyIndex {
             get {
                 return ResourceManager.GetString("TypologyIndex", resourceCulture);
             }
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Product website.
+        ///   Looks up a localized string similar to https://www.example.com/.
         /// </summary>
-        internal static string Website {
+        public static string Website {
             get {
                 return ResourceManager.GetString("Website", resourceCulture);
             }
@@ -690,7 +690,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Width.
         /// </summary>
-        internal static string Width {
+        public static string Width {
             get {
                 return ResourceManager.GetString("Width", resourceCulture);
             }
@@ -699,7 +699,7 @@ namespace EvreZa.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Product Catalogue.
         /// </summary>
-        internal static string WindowTitle {
+        public static string WindowTitle {
             get {
                 return ResourceManager.GetString("WindowTitle", resourceCulture);
             }

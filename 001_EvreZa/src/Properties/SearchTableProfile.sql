@@ -19,9 +19,9 @@ SELECT Texts.Language AS Language, 'Article' AS ProductPart,
 FROM Node INNER JOIN Texts ON Texts.NodeId = Node.ID
 WHERE Node.NodeTypeID = 4 AND Texts.TypeId IN (0, 1, 2, 12)
 UNION ALL
-SELECT 0, 'Article', 'Picture', NULL, NULL, Node.ID, Node.ID, FileNode.ID
+SELECT 0, 'Article', CASE FileNode.NodeSubTypeID WHEN 1 THEN 'Picture' ELSE 'AdditionalPicture' END, NULL, NULL, Node.ID, Node.ID, FileNode.ID
 FROM Node INNER JOIN NodeLink ON NodeLink.ParentID = Node.ID INNER JOIN Node AS FileNode ON FileNode.ID = NodeLink.ChildID
-WHERE Node.NodeTypeID = 4 AND FileNode.NodeTypeID = 5 AND FileNode.NodeSubTypeID = 1
+WHERE Node.NodeTypeID = 4 AND FileNode.NodeTypeID = 5 AND FileNode.NodeSubTypeID IN (1, 60)
 UNION ALL
 SELECT 0, 'Article', 'DimensionOfFirstDataItem', GeometryData.SizeX || ';' || GeometryData.SizeY || ';' || GeometryData.SizeZ, NULL,
     FirstDataItem.ArticleNodeId, FirstDataItem.ArticleNodeId, 0
