@@ -1,10 +1,13 @@
-// Plain stand-in for the host program's 3D model reader (Dial.Dialux.M3DToolBox). It accepts the
-// model bytes and describes no light-emitting objects and no data items, so the code takes its
-// no-model path.
+// Plain stand-in for the host program's 3D model reader (Dial.Dialux.M3DToolBox). It reads a model
+// format of its own: UTF-8 text, one line a light-emitting object,
+// "name;sizeX;sizeY;sizeZ;rotX;rotY;rotZ" (numbers with a decimal point). An M4D model is one data
+// item, without a name, holding those objects. Bytes that are not in that format describe nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text;
 
 namespace Dial.Dialux.M3DToolBox
 {
@@ -52,29 +55,83 @@ namespace Dial.Dialux.M3DToolBox
 		public IEnumerator GetEnumerator() { return _items.GetEnumerator(); }
 	}
 
-	public class M3DDescr : IM3DDescr3
+	/// <summary>
+	/// A light-emitting object of a model: name, size and rotation; no shape, at the origin. Public,
+	/// as the descriptions are reached through dynamic calls.
+	/// </summary>
+	public class LEODescr : ILEODescr
 	{
-		public void LoadSafeArray(ref object content)
+		internal LEODescr(string name, double[] size, double[] rotation)
 		{
-			if (content == null) throw new ArgumentNullException(nameof(content));
+			Name = name;
+			Size = size.Cast<object>().ToArray();
+			Rotation = rotation.Cast<object>().ToArray();
 		}
 
+		public string Name { get; }
+		public int Shape2D { get { return 0; } }
+		public object Size { get; }
+		public object Position { get { return new object[] { 0.0, 0.0, 0.0 }; } }
+		public object Rotation { get; }
+
 		/// <summary>
-		/// The stand-in reads no model, so there are no LEO descriptions.
+		/// The objects the model bytes describe; none when a line is not in the format.
 		/// </summary>
-		public object LEODescrs { get { return new StaticCollection(new ILEODescr[0]); } }
+		internal static List<ILEODescr> Read(object content)
+		{
+			if (content == null) throw new ArgumentNullException(nameof(content));
+			var leos = new List<ILEODescr>();
+			var lines = Encoding.UTF8.GetString((byte[])content).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string line in lines)
+			{
+				string[] fields = line.Split(';');
+				var numbers = new double[6];
+				if (fields.Length != 7 || fields[0].Length == 0
+					|| !fields.Skip(1).Select((f, i) => double.TryParse(f, NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i])).All(ok => ok))
+				{
+					return new List<ILEODescr>();
+				}
+				leos.Add(new LEODescr(fields[0], numbers.Take(3).ToArray(), numbers.Skip(3).ToArray()));
+			}
+			return leos;
+		}
+	}
+
+	public class DataItemDescr : IDataItemDescr3
+	{
+		private readonly List<ILEODescr> _leos;
+
+		internal DataItemDescr(List<ILEODescr> leos)
+		{
+			_leos = leos;
+		}
+
+		public string Name { get { return string.Empty; } }
+		public object LEODescrs { get { return new StaticCollection(_leos); } }
+	}
+
+	public class M3DDescr : IM3DDescr3
+	{
+		private List<ILEODescr> _leos = new List<ILEODescr>();
+
+		public void LoadSafeArray(ref object content)
+		{
+			_leos = LEODescr.Read(content);
+		}
+
+		public object LEODescrs { get { return new StaticCollection(_leos); } }
 	}
 
 	public class M4DDescr
 	{
+		private List<IDataItemDescr3> _dataItems = new List<IDataItemDescr3>();
+
 		public void LoadSafeArray(ref object content)
 		{
-			if (content == null) throw new ArgumentNullException(nameof(content));
+			var leos = LEODescr.Read(content);
+			_dataItems = leos.Count == 0 ? new List<IDataItemDescr3>() : new List<IDataItemDescr3> { new DataItemDescr(leos) };
 		}
 
-		/// <summary>
-		/// The stand-in reads no model, so there are no data item descriptions.
-		/// </summary>
-		public object DataItemDescrs { get { return new StaticCollection(new IDataItemDescr3[0]); } }
+		public object DataItemDescrs { get { return new StaticCollection(_dataItems); } }
 	}
 }

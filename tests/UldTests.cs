@@ -78,6 +78,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SurfaceOfAnM4dModelTakesTheModelsSizeAndRotation()
+		{
+			// Data item 110 gets the model model.m4d (node 180) with one light-emitting object.
+			string model = BitConverter.ToString(Encoding.UTF8.GetBytes("LEO-A;0.15;0.05;0;0;90;45")).Replace("-", "");
+			string project = HostProject();
+
+			ULDEngine.CreateULDAndSendToProject(TestDatabase.LoadArticle(TestDatabase.CreateSample($@"
+				INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID) VALUES (180, 5, 6);
+				INSERT INTO NodeLink (ParentID, ChildID) VALUES (110, 180);
+				INSERT INTO File (ID, FileName, FileContentID) VALUES (20, 'model.m4d', 20);
+				INSERT INTO FileContent (ID, Content) VALUES (20, X'{model}');
+				INSERT INTO Link (ParentID, ChildID, ChildTableNameId) VALUES (180, 20, 2);"), 100), false);
+
+			var leo = ReadProduct(System.IO.File.ReadAllBytes(Directory.GetFiles(project, "*.uld").Single())).GetLeos()[0];
+			Assert.Equal(new[] { 0.15, 0.05, 0 }, ((object[])leo.Size).Cast<double>().ToArray());
+			Assert.Equal(new[] { 0d, 90, 45 }, ((object[])leo.Rotation).Cast<double>().ToArray());
+		}
+
+		[Fact]
 		public void SavedFileAndReturnedSafeArrayHoldTheSameProduct()
 		{
 			var article = TestDatabase.LoadArticle(TestDatabase.CreateSample(), 100);
