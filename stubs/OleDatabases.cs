@@ -53,11 +53,6 @@ namespace Dial.Data.OleDatabases
 			get { return _connection == null ? ConnectionState.Closed : _connection.State; }
 		}
 
-		public bool InTransaction
-		{
-			get { return _transaction != null; }
-		}
-
 		public void Open()
 		{
 			if (!System.IO.File.Exists(_path))

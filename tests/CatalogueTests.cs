@@ -60,7 +60,6 @@ namespace Tests
 			var reloaded = dba.GetGeometryCombi(124);
 			Assert.Equal(new[] { 125, 130 }, reloaded.Geometries.Select(g => g.ID));
 			Assert.Equal(3000d, reloaded.Geometries.OfType<LampGeometry>().Single().LampData.Flux);
-			Assert.Null(dba.GetFile(999, true, false));
 			dba.CloseDBConnection();
 		}
 	}

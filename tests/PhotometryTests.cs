@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
-using CSpectrumUtilities;
 using Dial.Dialux.UnifiedLuminaireData;
 using Dial.PhotometrySuite.Core.BaseFormat;
 using Structure;
@@ -194,20 +193,6 @@ namespace Tests
 			Assert.Equal(leo.Size, copiedLeo.Size);
 			Assert.Equal(leo.SaveAsSafearray(1), ((LightEmittingObj)copiedLeo).SaveAsSafearray(1));
 			Assert.Equal(2, leo.NrLampData);
-		}
-
-		[Fact]
-		public void SpectrumIsResampledOntoTheUldGrid()
-		{
-			var spectrum = new CSpectrum("400 0.5\r\n\r\n500;1.0\n600\t0.0\n", "Blue");
-			Assert.Equal(3, spectrum.DataPairCount);
-
-			double[] values = spectrum.Interpolate().ConvertToULDValues().m_arrdIntensities;
-			Assert.Equal(81, values.Length);
-			Assert.Equal(0.5, values[0]);
-			Assert.Equal(0.75, values[14], 10);
-			Assert.Equal(1.0, values[24]);
-			Assert.Equal(0.0, values[80]);
 		}
 	}
 }

@@ -112,7 +112,5 @@ namespace StructureEnums
 
 	public enum DbCommandTypeResult
 	{
-		Inserted,
-		Updated
 	}
 }

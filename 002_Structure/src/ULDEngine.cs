@@ -5,6 +5,7 @@ namespace Structure {
     using System;
     using System.Windows.Forms;
     using System.IO;
+    using Dial.PhotometrySuite.Core;
     using Dial.PhotometrySuite.Core.BaseFormat;
     using System.Xml.Serialization;
     using CSpectrumUtilities;
