@@ -211,40 +211,46 @@ namespace EvreZa
             //Creating database connection
             bool switchModus = articlesNodeIds.Count > 5;
             NewDbSupporter dbToGetManufacturerData = new NewDbSupporter(_dbPath, "", Properties.Resources.SearchTableProfile);
-            //read the luminaire data from the Database
-            if (switchModus)
-                for (int index = 0; index < articlesNodeIds.Count; index++)
-                {
-                    if (_bwSendArticlesToDx.CancellationPending)
-                    {
-                        dbToGetManufacturerData.CloseCon();
-                        return;
-                    }
-                    // The connection is opened and closed around each luminaire, so a cancel
-                    // checked between items finds it closed.
-                    dbToGetManufacturerData.Dba.OpenDBConnection();
-                    ULDEngine.CreateULDAndSendToProject(dbToGetManufacturerData.Dba.GetLuminaireUsingFileCache(articlesNodeIds[index], _languageDb), false);
-                    dbToGetManufacturerData.Dba.CloseDBConnection();
-                    // Progress is index / count * 100, truncated. Example: item 3 of 8 reports 37.
-                    // The last item reports (n-1)/n*100, so this loop itself never reports 100.
-                    _bwSendArticlesToDx.ReportProgress((int)(((double)index / (double)articlesNodeIds.Count) * 100));
-                }
-            else
+            try
             {
-                foreach (int articleNodeId in articlesNodeIds)
-                {
-                    if (_bwSendArticlesToDx.CancellationPending)
+                //read the luminaire data from the Database
+                if (switchModus)
+                    for (int index = 0; index < articlesNodeIds.Count; index++)
                     {
-                        dbToGetManufacturerData.CloseCon();
-                        return;
+                        if (_bwSendArticlesToDx.CancellationPending)
+                        {
+                            dbToGetManufacturerData.CloseCon();
+                            return;
+                        }
+                        // The connection is opened and closed around each luminaire, so a cancel
+                        // checked between items finds it closed.
+                        dbToGetManufacturerData.Dba.OpenDBConnection();
+                        ULDEngine.CreateULDAndSendToProject(dbToGetManufacturerData.Dba.GetLuminaireUsingFileCache(articlesNodeIds[index], _languageDb), false);
+                        dbToGetManufacturerData.Dba.CloseDBConnection();
+                        // Progress is index / count * 100, truncated. Example: item 3 of 8 reports 37.
+                        // The last item reports (n-1)/n*100, so this loop itself never reports 100.
+                        _bwSendArticlesToDx.ReportProgress((int)(((double)index / (double)articlesNodeIds.Count) * 100));
                     }
-                    dbToGetManufacturerData.Dba.OpenDBConnection();
-                    ULDEngine.CreateULDAndSendToProject(dbToGetManufacturerData.Dba.GetLuminaireUsingFileCache(articleNodeId, _languageDb), false);
-                    dbToGetManufacturerData.Dba.CloseDBConnection();
+                else
+                {
+                    foreach (int articleNodeId in articlesNodeIds)
+                    {
+                        if (_bwSendArticlesToDx.CancellationPending)
+                        {
+                            dbToGetManufacturerData.CloseCon();
+                            return;
+                        }
+                        dbToGetManufacturerData.Dba.OpenDBConnection();
+                        ULDEngine.CreateULDAndSendToProject(dbToGetManufacturerData.Dba.GetLuminaireUsingFileCache(articleNodeId, _languageDb), false);
+                        dbToGetManufacturerData.Dba.CloseDBConnection();
+                    }
                 }
             }
-            //close database connection
-            dbToGetManufacturerData.CloseCon();
+            finally
+            {
+                //close database connection, also when reading or sending a luminaire fails
+                dbToGetManufacturerData.CloseCon();
+            }
         }
 
         private void SendToDxCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -593,6 +599,16 @@ namespace EvreZa
 
         private void BwStartupCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A failed load is logged and shown, and ends the application.
+            if (e.Error != null)
+            {
+                WriteExceptionToLogFile(e.Error);
+                _splashScreen.Close();
+                MessageBox.Show(string.Format(Properties.Resources.msgErrLoad, e.Error.Message), "Error occured.", MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
+                if (Application.Current != null)
+                    Application.Current.Shutdown();
+                return;
+            }
             // The UI is filled before the window becomes visible.
             FillUi();
             _splashScreen.Close();
@@ -902,7 +918,7 @@ namespace EvreZa
                     // Dimensions are keyed as "X;Y;Z" text so that equal sizes collapse to one
                     // entry. Example: 120;60;40 is later listed as "120 x 60 x 40", and
                     // ChangeSearchCriteria splits it back on 'x'.
-                    if (!filledDimensions.Contains($"{articleItem.Value.Dimension.X};{articleItem.Value.Dimension.Y};{articleItem.Value.Dimension.Z}") && articleItem.Value.Dimension != null)
+                    if (articleItem.Value.Dimension != null && !filledDimensions.Contains($"{articleItem.Value.Dimension.X};{articleItem.Value.Dimension.Y};{articleItem.Value.Dimension.Z}"))
                         filledDimensions.Add($"{articleItem.Value.Dimension.X};{articleItem.Value.Dimension.Y};{articleItem.Value.Dimension.Z}");
                     if (articleItem.Value.BeamAngle != null && !filledBeamAngles.ContainsKey(articleItem.Value.BeamAngle))
                     {
@@ -1670,13 +1686,25 @@ namespace EvreZa
         {
             var width = gdiPlusBitmap.Width;
             var height = gdiPlusBitmap.Height;
-            // The bitmap is copied into a WPF source at its own pixel size.
-            return Imaging.CreateBitmapSourceFromHBitmap(
-                gdiPlusBitmap.GetHbitmap(),
-                IntPtr.Zero,
-                Int32Rect.Empty,
-                BitmapSizeOptions.FromWidthAndHeight(width, height));
+            // The bitmap is copied into a WPF source at its own pixel size; the GDI handle is
+            // deleted once the copy is made.
+            IntPtr hBitmap = gdiPlusBitmap.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(
+                    hBitmap,
+                    IntPtr.Zero,
+                    Int32Rect.Empty,
+                    BitmapSizeOptions.FromWidthAndHeight(width, height));
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private void ShowFamilies(object sender, MouseButtonEventArgs e)
         {

@@ -220,6 +220,8 @@ namespace EvreZa.Controls
 
             if (_aniHorizontalStretch != null)
                 _aniHorizontalStretch.Completed -= StretchListBoxVertical;
+            if (_aniVerticalStretch != null)
+                _aniVerticalStretch.Completed -= EndVerticalAnimation;
             if (_openedListBox != null)
                 _openedListBox.Visibility = Visibility.Collapsed;
 
