@@ -117,6 +117,7 @@ namespace Tests
 
 			Assert.True(binding.IsDirty);
 			Assert.Equal(8d, ((RangeValue)((ArticleAttribute)range).Data).Max);
+			Assert.Equal(new RangeValue(), ((ArticleAttribute)new NumericRangeAttributeData(new ArticleAttribute { Data = new RangeValue() })).Data);
 		}
 	}
 }

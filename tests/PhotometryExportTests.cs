@@ -45,7 +45,11 @@ namespace Tests
 		[Fact]
 		public void ITableFixerCorrectsAbsoluteFilesAndLeavesCorrectOnesAlone()
 		{
-			var path = TestDatabase.Create("INSERT INTO DatabaseInfo VALUES ('3.10.0.0');");
+			// File 1, a photometry file without content, comes first; it is reported, not fatal.
+			var path = TestDatabase.Create(@"INSERT INTO DatabaseInfo VALUES ('3.10.0.0');
+				INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID) VALUES (1, 5, 3);
+				INSERT INTO File (ID, FileName, FileContentID) VALUES (1, 'empty.ldt', NULL);
+				INSERT INTO Link (ParentID, ChildID, ChildTableNameId) VALUES (1, 1, 2);");
 			var dba = new DBA(path);
 			dba.OpenDBConnection();
 			var files = new[] { "absolute.ldt", "absolute.ies", "relative.ldt" }.Select(name => new Structure.File
@@ -63,7 +67,7 @@ namespace Tests
 
 			new AbsPhotometryITableFixer(errors).FixIssue(path);
 
-			Assert.Empty(errors);
+			Assert.Contains("empty.ldt", Assert.Single(errors).Message);
 			dba.OpenDBConnection();
 			var corrected = dba.GetFile(files[0].ID, true, false);
 			Assert.NotEqual(files[0].BinaryContent, corrected.BinaryContent);

@@ -121,6 +121,7 @@ namespace Tests
 			Assert.False(_modifier.TryCorrectITablesInAbsolutePhotometryFile(file, out output));
 			Assert.Null(output);
 			Assert.False(_modifier.TryConvertRelativeToAbsolute(file, out output));
+			Assert.False(_modifier.TryConvertRelativeToAbsolute(file, out output, 5));
 		}
 
 		[Theory]
@@ -145,6 +146,20 @@ namespace Tests
 			photometry.Rotate180AroundC0C180();
 			Assert.Equal(original, ReadLdtTable(photometry.GetPhotometry(false, null)));
 			Assert.Equal(77.5, photometry.EtaB, 6);
+		}
+
+		[Fact]
+		public void PhotometryWithDatabaseEditorInfoKeepsTheTextsAndFillsAnEmptyFileName()
+		{
+			var latin1 = Encoding.GetEncoding(28591);
+			string[] lines = latin1.GetString(System.IO.File.ReadAllBytes(DataPath("relative.ldt"))).Split(new[] { "\r\n" }, StringSplitOptions.None);
+			lines[8] = "Leuchte für Büros";
+			lines[10] = "";
+
+			var output = latin1.GetString(new WorkingPhotometricObject(latin1.GetBytes(string.Join("\r\n", lines))).GetPhotometry(true, "new.ldt")).Replace("\r\n", "\n").Split('\n');
+
+			Assert.Equal("Leuchte für Büros", output[8]);
+			Assert.Equal("new.ldt", output[10]);
 		}
 
 		/// <summary>

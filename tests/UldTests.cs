@@ -65,14 +65,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void FilterWithoutSpectrumIsSentWithoutSpectrumValues()
+		{
+			string project = HostProject();
+
+			ULDEngine.CreateULDAndSendToProject(TestDatabase.LoadArticle(TestDatabase.CreateSample("DELETE FROM Link WHERE ChildTableNameId = 6;"), 100), false);
+
+			var filter = (FilterObj)((IFilterControllerDisp)ReadProduct(System.IO.File.ReadAllBytes(Directory.GetFiles(project, "*.uld").Single())).FilterController).get_FilterObj(0);
+			Assert.Equal("Frosted cover", filter.get_ArticleName());
+			Assert.Null(filter.SpectrumName);
+		}
+
+		[Fact]
 		public void SendWithSelectedEquipmentKeepsOnlyThatEquipmentsLampData()
 		{
 			string project = HostProject();
 			var article = TestDatabase.LoadArticle(TestDatabase.CreateSample(), 100);
 
-			ULDEngine.CreateULDAndSendToProjectWithSelectedEquipment(article, article.GetEquipments().Single(e => e.ID == 129), false);
+			var selected = article.GetEquipments().Single(e => e.ID == 129);
 
-			var leos = ReadProduct(System.IO.File.ReadAllBytes(Directory.GetFiles(project, "*.uld").Single())).GetLeos();
+			ULDEngine.CreateULDAndSendToProjectWithSelectedEquipment(article, selected, false);
+			ULDEngine.CreateULDAndSendToProjectWithSelectedEquipment(article, selected, false);
+
+			Assert.Equal(100, article.ID);
+			var products = Directory.GetFiles(project, "*.uld").Select(f => ReadProduct(System.IO.File.ReadAllBytes(f))).ToList();
+			Assert.Equal(new[] { 100 ^ selected.GetHashCode(), 100 ^ selected.GetHashCode() }, products.Select(p => ((IProduct5)p).ArticleID).ToArray());
+			var leos = products[0].GetLeos();
 			Assert.Equal(new[] { 3000d }, leos[0].LampData.Cast<ILampDataDisp5>().Select(l => l.TotalFlux).ToArray());
 			Assert.Equal(0, leos[1].NrLampData);
 		}

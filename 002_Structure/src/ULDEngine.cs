@@ -523,7 +523,11 @@ namespace Structure {
                     Rotation = ((object[])modelLeo.Rotation).Cast<double>().ToArray()
                 };
 
-                leoValues.Add(leoValue.LeoName, leoValue);
+                // The first surface with a given name is kept, as for a model's surfaces.
+                if (!leoValues.ContainsKey(leoValue.LeoName))
+                {
+                    leoValues.Add(leoValue.LeoName, leoValue);
+                }
             }
             return leoValues;
         }
@@ -864,11 +868,11 @@ namespace Structure {
         private static void AddFilter(ref IProductDisp6 product, ref ILightEmittingObjDisp8 leo, Filter filterObj)
         {
 
-            // SpectrumRef is dereferenced here, before the null check further down.
-            CSpectrumUtilities.CSpectrum spectrum = new CSpectrumUtilities.CSpectrum(filterObj.SpectrumRef.Content, filterObj.SpectrumRef.Label);
+            // A filter without a spectrum reference is added without spectrum values.
+            CSpectrumUtilities.CSpectrum spectrum = filterObj.SpectrumRef == null ? null : new CSpectrumUtilities.CSpectrum(filterObj.SpectrumRef.Content, filterObj.SpectrumRef.Label);
             // Spectra with fewer than 81 value pairs are interpolated before conversion into ULD
             // values.
-            if (spectrum.DataPairCount < 81)
+            if (spectrum != null && spectrum.DataPairCount < 81)
             {
                 spectrum = spectrum.Interpolate();
             }
@@ -877,7 +881,7 @@ namespace Structure {
                 product.FilterController = new FilterControllerClass();
             }
             _SPECTRUM Spectrum = new _SPECTRUM();
-            Spectrum.Values = spectrum.ConvertToULDValues().m_arrdIntensities;
+            Spectrum.Values = spectrum?.ConvertToULDValues().m_arrdIntensities;
             Spectrum.Type = tagSpectrumType.tagSpectrumType_Transmittance;
             Dial.Dialux.UnifiedLuminaireData.FilterObj newFilter = new Dial.Dialux.UnifiedLuminaireData.FilterObjClass();
             newFilter.ID = filterObj.ID;
@@ -1097,9 +1101,11 @@ namespace Structure {
             // XOR with the equipment hash gives a different article id per selected equipment, so
             // repeated exports of the same luminaire do not collide in the project. The hash comes
             // from the equipment object, so the same equipment gives the same id only while
-            // GetHashCode stays stable for it.
-            luminaire.ID = luminaire.ID ^ selectedEquipment.GetHashCode();
+            // GetHashCode stays stable for it. The article keeps its own id after the send.
+            int articleId = luminaire.ID;
+            luminaire.ID = articleId ^ selectedEquipment.GetHashCode();
             CreateULDAndSendToProject(luminaire, allowInvalidPhotometries);
+            luminaire.ID = articleId;
         }
 
         public static void CreateULDAndSendToProject(Article luminaire, bool allowInvalidPhotometries = false)
@@ -1272,22 +1278,26 @@ namespace Structure {
             }
             foreach (Channel c in module.Channels)
             {
+                bool channelFound = false;
                 foreach (Geometry g in c.Geometries)
                 {
                     if (g is Equipment && ((Equipment)g).PhotometryFile != null)
                     {
                         result = ((Equipment)g).PhotometryFile;
                         // An equipment file ends the scan of that channel. A lamp file does not,
-                        // so a channel holding several lamp files is counted more than once and
-                        // can break the channel-count match.
-                        correctFound++;
+                        // but a channel is counted once however many files it holds.
+                        channelFound = true;
                         break;
                     }
                     else if (g is LampGeometry && ((LampGeometry)g).PhotometryFile != null)
                     {
                         result = ((LampGeometry)g).PhotometryFile;
-                        correctFound++;
+                        channelFound = true;
                     }
+                }
+                if (channelFound)
+                {
+                    correctFound++;
                 }
             }
             // A module photometry counts only when every channel supplies one. With two channels
@@ -1324,7 +1334,7 @@ namespace Structure {
                 StringBuilder logString = new StringBuilder();
                 logString.AppendLine("----------------------------------------------------------------------");
                 logString.AppendLine("Timestamp: " + DateTime.Now.ToUniversalTime().ToString(
-                   "yyyy-MM-dd hh:mm:ss UTC"));
+                   "yyyy-MM-dd HH:mm:ss UTC"));
                 logString.AppendLine("ApplicationVersion: " + Application.ProductVersion);
                 logString.AppendLine("Errorclass: " + errorClass);
                 logString.AppendLine("Caption: " + caption);

@@ -137,8 +137,8 @@ namespace Structure
             foreach (LanguageDependentInformation ldi in ldis)
             {
                 userProperties.Add(new UserProperty("DxbManufacturerName", 0, "DxbManufacturerName", ldi.Content));
-                if (ldi.Translations == null) break;
-                if (!ldi.Translations.Any()) return;
+                if (ldi.Translations == null) continue;
+                if (!ldi.Translations.Any()) continue;
                 foreach (KeyValuePair<int, string> translation in ldi.Translations)
                 {
                     userProperties.Add(new UserProperty("DxbManufacturerName", Convert.ToInt16(translation.Key),

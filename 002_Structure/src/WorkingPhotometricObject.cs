@@ -179,15 +179,15 @@ namespace Structure
             {
                 //UTF-8
                 Encoding encoding;
-                // A UTF-8 byte order mark chooses UTF-8; otherwise the text is read as ASCII,
-                // which replaces bytes above 127.
+                // A UTF-8 byte order mark chooses UTF-8; otherwise the text is read as ISO-8859-1,
+                // which keeps every byte as it is.
                 if (content[0] == 0xef && content[1] == 0xbb && content[2] == 0xbf)
                 {
                     encoding = new UTF8Encoding();
                 }
-                else //ASCII single byte encoding
+                else //single byte encoding
                 {
-                    encoding = new ASCIIEncoding();
+                    encoding = Encoding.GetEncoding(28591);
                 }
                 var strContent = encoding.GetString(content);
                 var strs = strContent.Split(new[] {"\r\n"}, StringSplitOptions.None);

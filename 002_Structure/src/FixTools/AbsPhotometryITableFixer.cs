@@ -33,13 +33,14 @@ namespace Structure.FixTools
             {
                 dba.OpenDBConnection();
                 // This query is lazy, so the reads, parsing and node lookups run one item at a
-                // time inside the foreach below.
+                // time inside the foreach below. A file without content is reported as unreadable
+                // by GetLdcData and skipped.
                 var corrections =
                     dba.GetLDCItems(false)
                         .Select(ldcItem => new { ldcItem, ldcFileName = ldcItem.Value.ToLower() })
                         .Where(a => a.ldcFileName.EndsWith("ldt") || a.ldcFileName.EndsWith("ies"))
                         .Select(a => new { a, fileNodeId = GetFileNodeId(dba, a.ldcItem.Key)})
-                        .Select(a => new { a, fileContent = dba.GetFileContentUsingFileCache(int.Parse(a.a.ldcItem.Tag.ToString()), false) })
+                        .Select(a => new { a, fileContent = a.a.ldcItem.Tag is DBNull ? null : dba.GetFileContentUsingFileCache(int.Parse(a.a.ldcItem.Tag.ToString()), false) })
                         .Select(a => new { a, ldcData = GetLdcData(a.fileContent, a.a.a.ldcFileName) })
                         .Where(a => a.ldcData != null && a.ldcData.IsAbsolutePhotometry && a.ldcData.ChangeLightDistribution.DoesIdOmegaDifferFromLampFlux(0.005))
                         .Select(a => new { a.a.a.fileNodeId, a.a.a.a.ldcFileName, a.ldcData });
@@ -109,9 +110,9 @@ namespace Structure.FixTools
         {
             string statement = $"SELECT ParentId FROM Link Where ChildTableNameId = {(int)StructureEnums.TableNames.File} AND ChildId = {filenameId}";
 
-            // First() throws when the file has no parent link; this happens during enumeration, so
-            // it aborts the remaining files.
-            return dba.ExecuteDBQuery(statement, null, false).Rows.OfType<DataRow>().Select(row => row.Field<int>("ParentId")).First();
+            // A file without a parent link gets node 0, which GetFile does not find, so the file is
+            // reported with the per-file failures instead of aborting the remaining files.
+            return dba.ExecuteDBQuery(statement, null, false).Rows.OfType<DataRow>().Select(row => row.Field<int>("ParentId")).FirstOrDefault();
         }
 
         [CanBeNull]

@@ -18,67 +18,72 @@ namespace Structure.FixTools
     {
       _dba = new DBA(pathToDatabaseToUpdate, false);
       _dba.OpenDBConnection();
-      var lampRegistry = new Dictionary<int, FixerLamp>();
-      
-      DataTable fakeLamps = _dba.GetFakeLampList();
-      int all = fakeLamps.Rows.Count;
-      int counter = 0;
-      foreach (DataRow row in fakeLamps.Rows)
+      try
       {
-        counter ++;
-        InvokeProgressChanged($"{counter}/{all}");
-        int lampId = Convert.ToInt32(row["ID"]);
-        int lampDataId = Convert.ToInt32(row["LampDataID"]);
-        var lamp = _dba.GetLampUsingFileCache(lampId);
-        var assessmentLamp = CreateFixerLamp(lamp);
-        List<Node> parents = _dba.GetParentNodes(lampId, false);
-        if (parents.Any())
+        var lampRegistry = new Dictionary<int, FixerLamp>();
+      
+        DataTable fakeLamps = _dba.GetFakeLampList();
+        int all = fakeLamps.Rows.Count;
+        int counter = 0;
+        foreach (DataRow row in fakeLamps.Rows)
         {
-          GeometryCombi combi = _dba.GetGeometryCombi(parents.First().Id);
-          // FixerLamp equality compares values, so lamps with different IDs but equal properties
-          // count as duplicates. ContainsValue is a linear scan.
-          if (!lampRegistry.ContainsValue(assessmentLamp))
+          counter ++;
+          InvokeProgressChanged($"{counter}/{all}");
+          int lampId = Convert.ToInt32(row["ID"]);
+          int lampDataId = Convert.ToInt32(row["LampDataID"]);
+          var lamp = _dba.GetLampUsingFileCache(lampId);
+          var assessmentLamp = CreateFixerLamp(lamp);
+          List<Node> parents = _dba.GetParentNodes(lampId, false);
+          if (parents.Any())
           {
-            lampRegistry.Add(lampId, assessmentLamp);
-            AddIsReusableLedFlag(lampDataId);
+            GeometryCombi combi = _dba.GetGeometryCombi(parents.First().Id);
+            // FixerLamp equality compares values, so lamps with different IDs but equal properties
+            // count as duplicates. ContainsValue is a linear scan.
+            if (!lampRegistry.ContainsValue(assessmentLamp))
+            {
+              lampRegistry.Add(lampId, assessmentLamp);
+              AddIsReusableLedFlag(lampDataId);
+            }
+            else
+            {
+              int id = lampRegistry.First(x => x.Value.Equals(assessmentLamp)).Key;
+              _dba.DestroyLamp(lampId);
+              // Throws when the combi has no LampGeometry.
+              Geometry fake = combi.Geometries.First(x => x is LampGeometry);
+              combi.Geometries.Remove(fake);
+              combi.Geometries.Add(_dba.GetLampUsingFileCache(id));
+
+              _dba.SaveGeometryCombi(combi);
+            }
           }
           else
           {
-            int id = lampRegistry.First(x => x.Value.Equals(assessmentLamp)).Key;
             _dba.DestroyLamp(lampId);
-            // Throws when the combi has no LampGeometry.
-            Geometry fake = combi.Geometries.First(x => x is LampGeometry);
-            combi.Geometries.Remove(fake);
-            combi.Geometries.Add(_dba.GetLampUsingFileCache(id));
-
-            _dba.SaveGeometryCombi(combi);
           }
         }
-        else
+
+      
+        // Cleanup runs after all deletions. The rows still NULL then default to 0, so only kept
+        // lamps stay at 1.
+        _dba.CleanUpDatabase();
+
+        try
         {
-          _dba.DestroyLamp(lampId);
+          _dba.BeginTransaction();
+          _dba.ExecuteDBNonQuery("UPDATE LampData SET IsReusableLed = 0 WHERE IsReusableLed is NULL;", null, true);
+          _dba.EndTransaction();
+        }
+        catch (Exception)
+        {
+          _dba.RollBackTransaction();
+          throw;
         }
       }
-
-      
-      // Cleanup runs after all deletions. The rows still NULL then default to 0, so only kept
-      // lamps stay at 1.
-      _dba.CleanUpDatabase();
-
-      try
+      finally
       {
-        _dba.BeginTransaction();
-        _dba.ExecuteDBNonQuery("UPDATE LampData SET IsReusableLed = 0 WHERE IsReusableLed is NULL;", null, true);
-        _dba.EndTransaction();
+        // The connection is closed also when a lamp or the final update fails.
+        _dba.CloseDBConnection();
       }
-      catch (Exception)
-      {
-        _dba.RollBackTransaction();
-        throw;
-      }
-      
-
-      _dba.CloseDBConnection();
       InvokeEquipmentUpdateFinished();
     }
 

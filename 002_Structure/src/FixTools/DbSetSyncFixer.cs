@@ -87,7 +87,7 @@ namespace Structure.FixTools
                 if (!insertColumns.Any(x => x.Equals("ID")) && idColumnn == "ID")
                 {
                     var nextId = prod.GetNextFreeID(table, idColumnn, true);
-                    dbParam.Add(new OleDatabaseCommandParameter("ID:", OleDbType.Integer, nextId));
+                    dbParam.Add(new OleDatabaseCommandParameter("[ID:]", OleDbType.Integer, nextId));
                     statement = "INSERT INTO " + table + "(" + insertColumn + ", ID) VALUES (";
                     statement = statement + string.Join(", ", values) + ", [ID:]);";
                 }

@@ -13,25 +13,28 @@ namespace Structure.FixTools
         public void FixIssue(string pathToDatabaseToUpdate)
         {
             DBA dba = new DBA(pathToDatabaseToUpdate);
-            // No try/finally here: any failure leaves the connection open and the exception goes
-            // to the caller.
+            // Any failure goes to the caller; the connection is closed in either case.
             dba.OpenDBConnection();
-
-            // DISTINCT keeps an article from being remapped twice.
-            string query = "SELECT DISTINCT ArticleID FROM _ArticleStatus"; //_ArticleStatus-table: all articles have an entry in this table
-
-            var articleNodeIds = dba.ExecuteDBQuery(query, null, false).Rows;
-            foreach (DataRow row in articleNodeIds)
+            try
             {
-                int articleNodeId = Convert.ToInt32(row["ArticleID"]);
+                // DISTINCT keeps an article from being remapped twice.
+                string query = "SELECT DISTINCT ArticleID FROM _ArticleStatus"; //_ArticleStatus-table: all articles have an entry in this table
 
-                if (IsRotatableAndTiltableSet(dba, articleNodeId))
+                var articleNodeIds = dba.ExecuteDBQuery(query, null, false).Rows;
+                foreach (DataRow row in articleNodeIds)
                 {
-                    RemapDcAdjustability(dba, articleNodeId);
+                    int articleNodeId = Convert.ToInt32(row["ArticleID"]);
+
+                    if (IsRotatableAndTiltableSet(dba, articleNodeId))
+                    {
+                        RemapDcAdjustability(dba, articleNodeId);
+                    }
                 }
             }
-
-            dba.CloseDBConnection();
+            finally
+            {
+                dba.CloseDBConnection();
+            }
         }
 
         public bool UpdateRequired()

@@ -95,8 +95,8 @@ namespace Structure.LUMsearchManufFeatures.Features
                         if (lsLEO.LampDataOptionals != null && lsLEO.LampDataOptionals.Count > 0)
                             // double LDC's > version 2.0
                         {
-                            // Sorts the optional lamp data in place, so the article's own list is
-                            // reordered by this read.
+                            // Sorts the LEO's optional lamp data in place; GetDataItems builds the
+                            // LEOs anew for each read, so the article itself is not reordered.
                             lsLEO.LampDataOptionals.Sort();
                             foreach (var ld in lsLEO.LampDataOptionals)
                             {

@@ -34,12 +34,12 @@ namespace Structure.LumSearchDataAccess.DataStructure
         RangeValue change = Value;
         _value = value;
 
-        // Notification and the _data update happen when Min or Max changes.
+        // Notification happens when Min or Max changes; _data always holds the value.
         if (change.Min != value.Min || change.Max != value.Max)
         {
           OnDataChanged("RangeValue");
-          _data = Value;
         }
+        _data = Value;
       }
     }
 

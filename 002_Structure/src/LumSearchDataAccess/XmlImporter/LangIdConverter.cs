@@ -97,7 +97,7 @@ namespace Structure.LumSearchDataAccess.XmlImporter
         case "FRS":
           return 4108;
         case "ENZ":
-          return 4129;
+          return 5129;
         case "ENI":
           return 6153;
         default:

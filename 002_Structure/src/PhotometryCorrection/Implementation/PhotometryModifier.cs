@@ -22,16 +22,22 @@ namespace Structure.PhotometryCorrection.Implementation
             {
                 return false;
             }
-            using (MemoryStream inputStream = new MemoryStream(inputLdc.BinaryContent))
+            try
             {
-                // The parse here sits outside the try, so a parse error in this step throws
-                // instead of returning false.
-                var origDataObject = PhotometrySuite.Import.Module.CreatePhotometryParser().Parse(inputStream, false);
-                double lor = origDataObject.ReadModel.LightOutputRatio * 100;
-                if (Math.Abs(100 - lor) > lorToleranceFactor)
+                using (MemoryStream inputStream = new MemoryStream(inputLdc.BinaryContent))
                 {
-                    return false;
+                    // A parse error here returns false, as a failed conversion does.
+                    var origDataObject = PhotometrySuite.Import.Module.CreatePhotometryParser().Parse(inputStream, false);
+                    double lor = origDataObject.ReadModel.LightOutputRatio * 100;
+                    if (Math.Abs(100 - lor) > lorToleranceFactor)
+                    {
+                        return false;
+                    }
                 }
+            }
+            catch (Exception)
+            {
+                return false;
             }
 
             try
