@@ -163,11 +163,11 @@ namespace EvreZa
         /// </summary>
         /// <param name="searchTable">The search table.</param>
         /// <param name="group">The group.</param>
-        /// <param name="hasPicture">if set to <c>true</c> [wanted picture].</param>
+        /// <param name="withPicture">if set to <c>true</c>, the group pictures are loaded too.</param>
         /// <returns>
         /// Order group items.
         /// </returns>
-        public Dictionary<int, GroupItem> GetGroupsUsingSearchTable(DataTable searchTable, int group, bool hasPicture)
+        public Dictionary<int, GroupItem> GetGroupsUsingSearchTable(DataTable searchTable, int group, bool withPicture)
         {
             Dictionary<int, GroupItem> returnList = new Dictionary<int, GroupItem>();
             if (searchTable == null)
@@ -178,12 +178,12 @@ namespace EvreZa
             // Rows are sorted by name, so when names repeat, the first row kept for a name is the
             // one that wins.
             DataRow[] rows = searchTable.Select(filterExpression: string.Format("ProductPart='Group{0}' AND Category='Name'", arg0: group), sort: "Value ASC");
-            List<string> temporalList = new List<string>();
+            List<string> addedNames = new List<string>();
             foreach (DataRow row in rows)
             {
                 // Names that repeat are skipped, so only the first parent id found for a given
                 // name is returned.
-                if (temporalList.Contains(item: row["Value"].ToString()))
+                if (addedNames.Contains(item: row["Value"].ToString()))
                 {
                     continue;
                 }
@@ -196,8 +196,8 @@ namespace EvreZa
                 newGroupItem.PictureInfo.Name = newGroupItem.Name;
                 newGroupItem.PictureInfo.ParentId = newGroupItem.Id;
                 newGroupItem.PictureInfo.AlternativeText = newGroupItem.Name;
-                temporalList.Add(item: newGroupItem.Name);
-                if (hasPicture)
+                addedNames.Add(item: newGroupItem.Name);
+                if (withPicture)
                 {
                     // The filter compares the node id as text. The first matching picture row
                     // supplies the file id.
@@ -672,7 +672,7 @@ namespace EvreZa
         /// <returns>Search Table List</returns>
         public Dictionary<int, GroupItem> GetGroupsUsingSearchTable(DataTable searchTable, int group)
         {
-            return this.GetGroupsUsingSearchTable(searchTable: searchTable, group: group, hasPicture: false);
+            return this.GetGroupsUsingSearchTable(searchTable: searchTable, group: group, withPicture: false);
         }
 
         /// <summary>
@@ -943,7 +943,7 @@ namespace EvreZa
         /// <returns>Dimension list</returns>
         public List<Vector3> GetDimensions(DataTable searchTable)
         {
-            List<string> testingList = new List<string>();
+            List<string> addedDimensions = new List<string>();
             List<Vector3> returnDimensions = new List<Vector3>();
             StringBuilder filterExpression = new StringBuilder();
             filterExpression.Append("ProductPart='Article'");
@@ -957,14 +957,14 @@ namespace EvreZa
                 string[] dimensions = rawDimension.Split(';');
                 // Duplicates are found by comparing the raw text, so "10;5;2" and "10.0;5;2" both
                 // get added even though they round to the same vector.
-                if (!testingList.Contains(item: rawDimension))
+                if (!addedDimensions.Contains(item: rawDimension))
                 {
                     Vector3 newItem = new Vector3();
                     newItem.X = Math.Round(value: (double)float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                     newItem.Y = Math.Round(value: (double)float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                     newItem.Z = Math.Round(value: (double)float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                     returnDimensions.Add(item: newItem);
-                    testingList.Add(item: rawDimension);
+                    addedDimensions.Add(item: rawDimension);
                 }
             }
 

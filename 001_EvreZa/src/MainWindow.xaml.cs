@@ -58,8 +58,8 @@ namespace EvreZa
         private Dictionary<int, GroupItem> _lightDistributionsFiltered = new Dictionary<int, GroupItem>();
         private Dictionary<int, GroupItem> _lampTypes = new Dictionary<int, GroupItem>();
         private Dictionary<int, GroupItem> _lampTypesFiltered = new Dictionary<int, GroupItem>();
-        private List<string> _luminousIntensities = new List<string>();
-        private List<string> _luminousIntensitiesFiltered = new List<string>();
+        private List<string> _luminousFluxes = new List<string>();
+        private List<string> _luminousFluxesFiltered = new List<string>();
         private List<Vector3> _dimensions = new List<Vector3>();
         private List<Vector3> _dimensionsFiltered = new List<Vector3>();
         private List<double> _lampWattages = new List<double>();
@@ -93,14 +93,14 @@ namespace EvreZa
         #endregion
         #endregion
 
-        #region CONTRUCTOR
+        #region CONSTRUCTOR
         public MainWindow()
         {
             InitializeComponent();
 
             // Covers exceptions raised on the UI dispatcher. Each one is logged, shown, and then
             // ends the application.
-            Application.Current.DispatcherUnhandledException += MyHandler;
+            Application.Current.DispatcherUnhandledException += HandleUnhandledException;
 
             #region LANGUAGE SETUP
             string[] args = Environment.GetCommandLineArgs();
@@ -207,15 +207,15 @@ namespace EvreZa
         }
         private void SendArticleToDx(object sender, DoWorkEventArgs e)
         {
-            List<int> articlesNodeIds = (List<int>)e.Argument;
+            List<int> articleNodeIds = (List<int>)e.Argument;
             //Creating database connection
-            bool switchModus = articlesNodeIds.Count > 5;
+            bool switchModus = articleNodeIds.Count > 5;
             NewDbSupporter dbToGetManufacturerData = new NewDbSupporter(_dbPath, "", Properties.Resources.SearchTableProfile);
             try
             {
                 //read the luminaire data from the Database
                 if (switchModus)
-                    for (int index = 0; index < articlesNodeIds.Count; index++)
+                    for (int index = 0; index < articleNodeIds.Count; index++)
                     {
                         if (_bwSendArticlesToDx.CancellationPending)
                         {
@@ -225,15 +225,15 @@ namespace EvreZa
                         // The connection is opened and closed around each luminaire, so a cancel
                         // checked between items finds it closed.
                         dbToGetManufacturerData.Dba.OpenDBConnection();
-                        ULDEngine.CreateULDAndSendToProject(dbToGetManufacturerData.Dba.GetLuminaireUsingFileCache(articlesNodeIds[index], _languageDb), false);
+                        ULDEngine.CreateULDAndSendToProject(dbToGetManufacturerData.Dba.GetLuminaireUsingFileCache(articleNodeIds[index], _languageDb), false);
                         dbToGetManufacturerData.Dba.CloseDBConnection();
                         // Progress is index / count * 100, truncated. Example: item 3 of 8 reports 37.
                         // The last item reports (n-1)/n*100, so this loop itself never reports 100.
-                        _bwSendArticlesToDx.ReportProgress((int)(((double)index / (double)articlesNodeIds.Count) * 100));
+                        _bwSendArticlesToDx.ReportProgress((int)(((double)index / (double)articleNodeIds.Count) * 100));
                     }
                 else
                 {
-                    foreach (int articleNodeId in articlesNodeIds)
+                    foreach (int articleNodeId in articleNodeIds)
                     {
                         if (_bwSendArticlesToDx.CancellationPending)
                         {
@@ -374,7 +374,7 @@ namespace EvreZa
             return version;
         }
 
-        private static void MyHandler(object sender, DispatcherUnhandledExceptionEventArgs args)
+        private static void HandleUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs args)
         {
             // Process unhandled exception
             Exception e = args.Exception;
@@ -665,8 +665,8 @@ namespace EvreZa
             _beamAngles = _dbHandler.GetBeamAngles(_searchTable);
             _beamAnglesFiltered = new List<string>(_beamAngles);
             _bwStartup.ReportProgress(81);
-            _luminousIntensities = _dbHandler.GetLuminousFlux(_searchTable);
-            _luminousIntensitiesFiltered = new List<string>(_luminousIntensities);
+            _luminousFluxes = _dbHandler.GetLuminousFlux(_searchTable);
+            _luminousFluxesFiltered = new List<string>(_luminousFluxes);
             _bwStartup.ReportProgress(87);
             _lampWattages = _dbHandler.GetLampPowers(_searchTable);
             _lampWattagesFiltered = new List<double>(_lampWattages);
@@ -865,8 +865,8 @@ namespace EvreZa
                 List<int> filledLampTypes = new List<int>();
                 List<int> filledColours = new List<int>();
                 List<int> filledTypologyIndices = new List<int>();
-                List<double> filledPowers = new List<double>();
                 List<double> filledLuminousFluxes = new List<double>();
+                List<double> filledPowers = new List<double>();
                 List<string> filledDimensions = new List<string>();
                 Dictionary<string, bool> filledBeamAngles = new Dictionary<string, bool>();
                 List<string> categoryBeamAngles = new List<string>();
@@ -935,14 +935,14 @@ namespace EvreZa
                         filledTypologyIndices.Add(articleItem.Value.TypologyIndex);
                         categoryTypologyIndices.Add(_typologyIndices[articleItem.Value.TypologyIndex].Name);
                     }
-                    if (!filledPowers.Contains(articleItem.Value.LuminousFlux))
+                    if (!filledLuminousFluxes.Contains(articleItem.Value.LuminousFlux))
                     {
-                        filledPowers.Add(articleItem.Value.LuminousFlux);
+                        filledLuminousFluxes.Add(articleItem.Value.LuminousFlux);
                         categoryLuminousFluxes.Add(articleItem.Value.LuminousFlux);
                     }
-                    if (!filledLuminousFluxes.Contains(articleItem.Value.Power))
+                    if (!filledPowers.Contains(articleItem.Value.Power))
                     {
-                        filledLuminousFluxes.Add(articleItem.Value.Power);
+                        filledPowers.Add(articleItem.Value.Power);
                         categoryPowers.Add(articleItem.Value.Power);
                     }
                     // Collects the other articles of the datasheet's sub-family for the "other
@@ -1250,7 +1250,7 @@ namespace EvreZa
             // Commas are turned into dots on both sides, so "1,5" and "1.5" match however the
             // current culture formats doubles.
             List<double> lampPowerItems = _lampWattages.Where(lampPower => lampPower.ToString().Replace(",", ".").ToLower().Contains(filter.Replace(",", ".").ToLower())).ToList();
-            List<string> lightFluxItems = _luminousIntensities.Where(luminousIntensity => luminousIntensity.Replace(",", ".").ToLower().Contains(filter.Replace(",", ".").ToLower())).Select(luminousIntensity => luminousIntensity.Replace(",", ".").ToLower()).ToList();
+            List<string> lightFluxItems = _luminousFluxes.Where(luminousFlux => luminousFlux.Replace(",", ".").ToLower().Contains(filter.Replace(",", ".").ToLower())).Select(luminousFlux => luminousFlux.Replace(",", ".").ToLower()).ToList();
             List<string> beamAngleItems = _beamAngles.Where(beamAngle => beamAngle.Replace(",", ".").ToLower().Contains(filter.Replace(",", ".").ToLower())).Select(beamAngle => beamAngle.Replace(",", ".").ToLower()).ToList();
 
             foreach (KeyValuePair<int, ArticleItem> product in items)
@@ -1387,11 +1387,11 @@ namespace EvreZa
                     if (itemFound)
                         matchedItems += 1;
                 }
-                if (_luminousIntensitiesFiltered.Count < _luminousIntensities.Count)
+                if (_luminousFluxesFiltered.Count < _luminousFluxes.Count)
                 {
                     selectedItems += 1;
                     bool itemFound = false;
-                    foreach (string flux in _luminousIntensitiesFiltered)
+                    foreach (string flux in _luminousFluxesFiltered)
                     {
                         // Flux strings are parsed with the invariant culture and compared exactly
                         // with the article's flux. A string that cannot be parsed throws here.
@@ -1593,19 +1593,19 @@ namespace EvreZa
 
         private void FilterProductsByLuminousFlux(string name)
         {
-            _luminousIntensitiesFiltered.Clear();
+            _luminousFluxesFiltered.Clear();
             if (String.IsNullOrEmpty(name))
             {
-                _luminousIntensitiesFiltered = new List<string>(_luminousIntensities);
+                _luminousFluxesFiltered = new List<string>(_luminousFluxes);
                 FilterProductsBySubFamily("");
             }
             else
             {
 
-                foreach (string item in _luminousIntensities)
+                foreach (string item in _luminousFluxes)
                 {
-                    if (item == name && !_luminousIntensitiesFiltered.Contains(name))
-                        _luminousIntensitiesFiltered.Add(name);
+                    if (item == name && !_luminousFluxesFiltered.Contains(name))
+                        _luminousFluxesFiltered.Add(name);
                 }
             }
 
@@ -1646,14 +1646,14 @@ namespace EvreZa
             }
             else
             {
-                int colour_ = 0;
+                int colour = 0;
                 foreach (KeyValuePair<int, GroupItem> categoryColour in _colours)
                 {
                     if (categoryColour.Value.Name == name)
-                        colour_ = categoryColour.Key;
+                        colour = categoryColour.Key;
                 }
                 _coloursFiltered = new Dictionary<int, GroupItem>();
-                _coloursFiltered.Add(colour_, _colours[colour_]);
+                _coloursFiltered.Add(colour, _colours[colour]);
             }
 
             FillUi();
@@ -1987,7 +1987,7 @@ namespace EvreZa
             _cataloguesFiltered = new Dictionary<int, GroupItem>(_catalogues);
             _dimensionsFiltered = new List<Vector3>(_dimensions);
             _lampWattagesFiltered = new List<double>(_lampWattages);
-            _luminousIntensitiesFiltered = new List<string>(_luminousIntensities);
+            _luminousFluxesFiltered = new List<string>(_luminousFluxes);
             _beamAnglesFiltered = new List<string>(_beamAngles);
             QuickSearchContainer.Filter.Text = String.Empty;
             SearchContainer.TextBoxArticleNumber.Text = String.Empty;

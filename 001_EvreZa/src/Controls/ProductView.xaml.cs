@@ -54,9 +54,9 @@ namespace EvreZa.Controls
         {
             this.Visibility = Visibility.Collapsed;
 
-            foreach (var l in this.ArticleList.Items)
+            foreach (var item in this.ArticleList.Items)
             {
-                ((KeyValuePair<Int32, ArticleItem>)l).Value.Picture = null;
+                ((KeyValuePair<Int32, ArticleItem>)item).Value.Picture = null;
             }
         }
 

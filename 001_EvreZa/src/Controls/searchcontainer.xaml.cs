@@ -32,9 +32,9 @@ namespace EvreZa.Controls
         /// </summary>
         private void ShowListView(object sender, MouseButtonEventArgs e)
         {
-            var senderas = (TextBlock) sender;
-            SetTextBoxBackground(senderas);
-            switch (senderas.Name)
+            var textBlock = (TextBlock) sender;
+            SetTextBlockBackground(textBlock);
+            switch (textBlock.Name)
             {
                 case "TextBlockTypologyIndex":
                     if (ListViewTypology.Visibility == Visibility.Collapsed)
@@ -177,7 +177,7 @@ namespace EvreZa.Controls
         /// Every header is reset to transparent before one is highlighted, so at most one header is
         /// ever highlighted; passing null only clears them.
         /// </summary>
-        private void SetTextBoxBackground(TextBlock textBlock)
+        private void SetTextBlockBackground(TextBlock textBlock)
         {
             var background = new SolidColorBrush(Color.FromArgb(255, 40, 40, 40));
 
@@ -203,7 +203,7 @@ namespace EvreZa.Controls
         /// </summary>
         public void HideOpenListBox()
         {
-            SetTextBoxBackground(null);
+            SetTextBlockBackground(null);
             if (_openedListBox != null)
                 _openedListBox.Visibility = Visibility.Collapsed;
         }
@@ -282,23 +282,23 @@ namespace EvreZa.Controls
         /// </summary>
         private void ChangeSearchCriteria(object sender, SelectionChangedEventArgs e)
         {
-            var senderas = (ListBox) sender;
-            if (senderas.SelectedIndex == 1 || senderas.SelectedIndex == -1)
+            var listBox = (ListBox) sender;
+            if (listBox.SelectedIndex == 1 || listBox.SelectedIndex == -1)
             {
                 // The handler is detached while the index is reset, because setting SelectedIndex
                 // raises SelectionChanged again and would re-enter this method.
-                senderas.SelectionChanged -= ChangeSearchCriteria;
-                senderas.SelectedIndex    =  -1;
-                senderas.SelectionChanged += ChangeSearchCriteria;
+                listBox.SelectionChanged -= ChangeSearchCriteria;
+                listBox.SelectedIndex    =  -1;
+                listBox.SelectionChanged += ChangeSearchCriteria;
                 return;
             }
 
-            string result = senderas.SelectedValue.ToString();
+            string result = listBox.SelectedValue.ToString();
 
-            if (senderas.SelectedIndex == 0)
+            if (listBox.SelectedIndex == 0)
                 result = "";
 
-            switch (senderas.Name)
+            switch (listBox.Name)
             {
                 case "ListViewTypology":
                     TextBlockSelectedTypologyIndex.Text       = result;
@@ -338,15 +338,15 @@ namespace EvreZa.Controls
             // The list itself is the sender, so listeners can tell which criterion changed. The
             // event fires before the selection is cleared, so SelectedIndex and SelectedValue are
             // still readable there.
-            CriteriaChanged?.Invoke(senderas, new EventArgs());
-            senderas.Visibility             =  Visibility.Collapsed;
-            senderas.SelectionChanged       -= ChangeSearchCriteria;
+            CriteriaChanged?.Invoke(listBox, new EventArgs());
+            listBox.Visibility             =  Visibility.Collapsed;
+            listBox.SelectionChanged       -= ChangeSearchCriteria;
             // Clearing the selection lets the same item be picked again later and still raise
             // SelectionChanged; the handler is detached meanwhile to avoid re-entry.
-            senderas.SelectedIndex          =  -1;
-            senderas.SelectionChanged       += ChangeSearchCriteria;
+            listBox.SelectedIndex          =  -1;
+            listBox.SelectionChanged       += ChangeSearchCriteria;
 
-            SetTextBoxBackground(null);
+            SetTextBlockBackground(null);
         }
 
         private void FilterArticleNumber(object sender, TextChangedEventArgs e)
