@@ -764,8 +764,8 @@ namespace EvreZa
             ProductDatasheet.txtLamps.Text = Properties.Resources.Lamps;
             ProductDatasheet.txtLampType.Text = Properties.Resources.LampType;
             ProductDatasheet.txtLampPower.Text = Properties.Resources.LampPower;
-            ProductDatasheet.txtLenght.Text = Properties.Resources.Length;
-            ProductDatasheet.txtWitdh.Text = Properties.Resources.Width;
+            ProductDatasheet.txtLength.Text = Properties.Resources.Length;
+            ProductDatasheet.txtWidth.Text = Properties.Resources.Width;
             ProductDatasheet.txtHeight.Text = Properties.Resources.Height;
             ProductDatasheet.btnSendToDx.Content = Properties.Resources.labelAddToProjectText;
             ProductDatasheet.btnExportPhotometry.Content = Properties.Resources.Export;
@@ -1869,7 +1869,7 @@ namespace EvreZa
             ProductView.Visibility = Visibility.Hidden;
             ProductDatasheet.Visibility = Visibility.Hidden;
             ManufacturerView.Visibility = Visibility.Hidden;
-            StackHirachy.Visibility = Visibility.Hidden;
+            StackHierarchy.Visibility = Visibility.Hidden;
             SearchContainer.Visibility = Visibility.Hidden;
             QuickSearchContainer.Visibility = Visibility.Hidden;
 
@@ -1906,7 +1906,7 @@ namespace EvreZa
                     CatalogueFilter.Visibility = Visibility.Visible;
                     PictureViewFamilyOverview.Visibility = Visibility.Visible;
                     SearchContainer.Visibility = Visibility.Visible;
-                    StackHirachy.Visibility = Visibility.Visible;
+                    StackHierarchy.Visibility = Visibility.Visible;
 
                     CanPanoramicSearchBackground.Color = Color.FromRgb(215, 215, 215);
                     TextBlockPanoramicSearch.Foreground = Brushes.Black;

@@ -50,7 +50,7 @@ namespace EvreZa.Controls
                 return;
 
             int exportFormat = 0;
-            if (RadioButtomIes.IsChecked == true)
+            if (RadioButtonIes.IsChecked == true)
                 exportFormat = 1;
 
             //combine the selected directory with the export format
