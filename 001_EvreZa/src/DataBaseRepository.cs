@@ -600,8 +600,7 @@ namespace EvreZa
                 addItem = false;
             }
 
-            string categoryText = dataRow[columnName: "Category"].ToString();
-            switch (categoryText)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     item.Name = dataRow[columnName: "Value"].ToString();
@@ -622,9 +621,9 @@ namespace EvreZa
                     // IndexOutOfRangeException. For example, "120;80;45.5" gives X=120, Y=80,
                     // Z=45.5.
                     string[] dimensions = dataRow[columnName: "Value"].ToString().Split(';');
-                    item.Dimension.X = Math.Round(value: (double)float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
-                    item.Dimension.Y = Math.Round(value: (double)float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
-                    item.Dimension.Z = Math.Round(value: (double)float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    item.Dimension.X = Math.Round(value: float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    item.Dimension.Y = Math.Round(value: float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    item.Dimension.Z = Math.Round(value: float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                     break;
                 case "AdditionalText1":
                     item.BeamAngle = dataRow[columnName: "Value"].ToString();
@@ -753,9 +752,9 @@ namespace EvreZa
                 case "DimensionOfFirstDataItem":
                     string[] dimensions = dataRow[columnName: "Value"].ToString().Split(';');
                     dataSheet.Size = new Vector3(
-                        x: Math.Round(value: (double)float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3),
-                        y: Math.Round(value: (double)float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3),
-                        z: Math.Round(value: (double)float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3));
+                        x: Math.Round(value: float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3),
+                        y: Math.Round(value: float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3),
+                        z: Math.Round(value: float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3));
                     break;
                 case "Picture":
                     dataSheet.PictureId = (int)dataRow[columnName: "Id"];
@@ -776,8 +775,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup2Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.Family = dataRow[columnName: "Value"].ToString();
@@ -794,8 +792,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup3Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.SubFamily = dataRow[columnName: "Value"].ToString();
@@ -812,8 +809,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup4Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.MountingLocation = dataRow[columnName: "Value"].ToString();
@@ -830,8 +826,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup5Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.MountingType = dataRow[columnName: "Value"].ToString();
@@ -848,8 +843,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup6Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.LightDistribution = dataRow[columnName: "Value"].ToString();
@@ -866,8 +860,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup7Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.TypologyIndex = dataRow[columnName: "Value"].ToString();
@@ -884,8 +877,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup8Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.Colour = dataRow[columnName: "Value"].ToString();
@@ -902,8 +894,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetGroup9Data(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Name":
                     dataSheet.LampType = dataRow[columnName: "Value"].ToString();
@@ -920,8 +911,7 @@ namespace EvreZa
         /// <param name="dataSheet">The data sheet.</param>
         private static void GetLampData(DataRow dataRow, ref DataSheet dataSheet)
         {
-            string dataType = dataRow[columnName: "Category"].ToString();
-            switch (dataType)
+            switch (dataRow[columnName: "Category"].ToString())
             {
                 case "Power":
                     // The number is kept as text using the current culture's formatting. Nothing
@@ -960,9 +950,9 @@ namespace EvreZa
                 if (!addedDimensions.Contains(item: rawDimension))
                 {
                     Vector3 newItem = new Vector3();
-                    newItem.X = Math.Round(value: (double)float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
-                    newItem.Y = Math.Round(value: (double)float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
-                    newItem.Z = Math.Round(value: (double)float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    newItem.X = Math.Round(value: float.Parse(s: dimensions[0], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    newItem.Y = Math.Round(value: float.Parse(s: dimensions[1], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                    newItem.Z = Math.Round(value: float.Parse(s: dimensions[2], provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                     returnDimensions.Add(item: newItem);
                     addedDimensions.Add(item: rawDimension);
                 }
@@ -1017,7 +1007,7 @@ namespace EvreZa
             {
                 // Commas are turned into dots and the text is parsed with the invariant culture,
                 // so "12,5" and "12.5" both give 12.5 on any system.
-                double power = Math.Round(value: (double)float.Parse(s: row[columnName: "NumericValue"].ToString().Replace(oldValue: ",", newValue: "."), provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
+                double power = Math.Round(value: float.Parse(s: row[columnName: "NumericValue"].ToString().Replace(oldValue: ",", newValue: "."), provider: System.Globalization.CultureInfo.InvariantCulture), digits: 3);
                 // Rounded values are checked for duplicates, so each power appears only once, in
                 // the order it was first found.
                 if (!returnList.Contains(item: power))

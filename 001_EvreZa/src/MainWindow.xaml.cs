@@ -229,7 +229,7 @@ namespace EvreZa
                         dbToGetManufacturerData.Dba.CloseDBConnection();
                         // Progress is index / count * 100, truncated. Example: item 3 of 8 reports 37.
                         // The last item reports (n-1)/n*100, so this loop itself never reports 100.
-                        _bwSendArticlesToDx.ReportProgress((int)(((double)index / (double)articleNodeIds.Count) * 100));
+                        _bwSendArticlesToDx.ReportProgress((int)(((double)index / articleNodeIds.Count) * 100));
                     }
                 else
                 {
@@ -535,7 +535,7 @@ namespace EvreZa
                     {
                         exporter.ExportPhotometries(workingList, 0, path, Properties.Resources.ManufName, pt, false);
                         workingList.Clear();
-                        _bwExportPhotometries.ReportProgress((int)(((double)index / (double)articleNodeIds.Count) * 100));
+                        _bwExportPhotometries.ReportProgress((int)(((double)index / articleNodeIds.Count) * 100));
                     }
                 }
             }
@@ -584,8 +584,7 @@ namespace EvreZa
 
             }
 
-            DataSheet dataSheet = _dbHandler.GetDataSheet(_searchTable, product.Key);
-            ProductDatasheet.DataSheet = dataSheet;
+            ProductDatasheet.DataSheet = _dbHandler.GetDataSheet(_searchTable, product.Key);
             ShowDataSheet(null, null);
 
             // The handler is detached while the selection is cleared, so setting it to null does
@@ -959,8 +958,8 @@ namespace EvreZa
                 #endregion
 
                 #region LOAD VIEWS
-                PictureViewFamilyOverview.GroupItems = filledFamilies.Select(filledFamily => _familyItems[filledFamily]).Cast<object>().ToList();
-                PictureViewFamilyItems.GroupItems = filledSubFamilies.Select(filledSubFamily => _subFamilyItems[filledSubFamily]).Cast<object>().ToList();
+                PictureViewFamilyOverview.GroupItems = filledFamilies.Select(filledFamily => _familyItems[filledFamily]);
+                PictureViewFamilyItems.GroupItems = filledSubFamilies.Select(filledSubFamily => _subFamilyItems[filledSubFamily]);
 
                 foreach (KeyValuePair<int, ArticleItem> articleItem in filteredArticles)
                 {
@@ -968,7 +967,7 @@ namespace EvreZa
                 }
 
                 // With more than one item the plural wording is used.
-                ProductDatasheet.PictureViewOtherProducts.GroupItems = filteredArticles.Values.ToList().ConvertAll(x => (Object)x);
+                ProductDatasheet.PictureViewOtherProducts.GroupItems = filteredArticles.Values;
                 var articleWording = Properties.Resources.Luminaire;
                 if (ProductDatasheet.PictureViewOtherProducts.GroupItems.Count() > 1)
                     articleWording = Properties.Resources.Luminaires;
@@ -1287,8 +1286,7 @@ namespace EvreZa
             // selection that has dropped out is replaced by the first hit. An empty result returns
             // before any datasheet lookup.
             if (_filteredProducts.Count == 0 || (ProductDatasheet.DataSheet != null && _filteredProducts.ContainsKey(ProductDatasheet.DataSheet.ArticleNodeId))) return;
-            DataSheet dataSheet = _dbHandler.GetDataSheet(_searchTable, _filteredProducts.First().Key);
-            ProductDatasheet.DataSheet = dataSheet;
+            ProductDatasheet.DataSheet = _dbHandler.GetDataSheet(_searchTable, _filteredProducts.First().Key);
             ShowDataSheet(null, null);
         }
 
