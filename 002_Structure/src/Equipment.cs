@@ -33,19 +33,19 @@ namespace Structure
 		/// </summary>
 		private void SetPhotometryFile(File photometryFile)
 		{
-			bool test = false;
+			bool replaced = false;
 			for (int i = 0; i < Files.Count; i++)
 			{
 				if (Files[i] != null && Files[i].NodeSubType == 3)
 				{
 					// photometry
 					Files[i] = photometryFile;
-					test = true;
+					replaced = true;
 					break;
 				}
 			}
 
-			if (!test && photometryFile != null)
+			if (!replaced && photometryFile != null)
 				Files.Add(photometryFile);
 		}
 
@@ -55,7 +55,7 @@ namespace Structure
 
 			if (lampCanOverridePhotometry) temp = 1;
 
-			SetDialDefinedInfoValue(StructureEnums.InfoTypes.DIAL_LUMINAIRE_ITEM_LEDLM_MK, (double) temp);
+			SetDialDefinedInfoValue(StructureEnums.InfoTypes.DIAL_LUMINAIRE_ITEM_LEDLM_MK, temp);
 		}
 
 		private void SetFluxCorrectionFactor(double correctionFactor)
@@ -122,7 +122,7 @@ namespace Structure
 		public int NoLamps
 		{
 			get { return (int) GetDialDefinedInfoValue(StructureEnums.InfoTypes.XRVEquipmentNoLamps, 0d); }
-			set { SetDialDefinedInfoValue(StructureEnums.InfoTypes.XRVEquipmentNoLamps, (double) value); }
+			set { SetDialDefinedInfoValue(StructureEnums.InfoTypes.XRVEquipmentNoLamps, value); }
 		}
 
 		public bool LampCanOverridePhotometry
@@ -162,14 +162,14 @@ namespace Structure
 		public int StandardLampID
 		{
 			// Defaults to -1 when not set.
-			get { return Convert.ToInt32(GetDialDefinedInfoValue(StructureEnums.InfoTypes.Dial_EQUIPMENT_STANDARD_LAMP_ID, (double) -1)); }
-			set { SetDialDefinedInfoValue(StructureEnums.InfoTypes.Dial_EQUIPMENT_STANDARD_LAMP_ID, (double) value); }
+			get { return Convert.ToInt32(GetDialDefinedInfoValue(StructureEnums.InfoTypes.Dial_EQUIPMENT_STANDARD_LAMP_ID, -1)); }
+			set { SetDialDefinedInfoValue(StructureEnums.InfoTypes.Dial_EQUIPMENT_STANDARD_LAMP_ID, value); }
 		}
 
 		public Equipment()
 		{
-			NodeType = 1;
-			NodeSubType = 1;
+			NodeType = (int)StructureEnums.Nodes.Geometry;
+			NodeSubType = (int)StructureEnums.SubTypeGeometry.Equipment;
 		}
 
 		/// <summary>Constructor for creation of equipments within aiming or such</summary>
@@ -179,8 +179,8 @@ namespace Structure
 		public Equipment(int id, int noLamps, double totalLoad)
 		{
 			ID = id;
-			NodeType = 1;
-			NodeSubType = 1;
+			NodeType = (int)StructureEnums.Nodes.Geometry;
+			NodeSubType = (int)StructureEnums.SubTypeGeometry.Equipment;
 
 			NoLamps = noLamps;
 			TotalLoad = totalLoad;

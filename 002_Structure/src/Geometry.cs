@@ -61,7 +61,7 @@ namespace Structure
 		/// </summary>
 		private void SetM3DFile(File m3DFile)
 		{
-			bool test = false;
+			bool replaced = false;
 			for (int i = 0; i < Files.Count; i++)
 			{
 				if (Files[i] != null && Files[i].NodeSubType == 6)
@@ -71,7 +71,7 @@ namespace Structure
 					{
 						m3DFile.NodeSubType = 6; // 3D-Geometry
 						Files[i] = m3DFile;
-						test = true;
+						replaced = true;
 					}
 					else
 						Files.RemoveAt(i);
@@ -81,7 +81,7 @@ namespace Structure
 				}
 			}
 
-			if (!test && m3DFile != null)
+			if (!replaced && m3DFile != null)
 			{
 				m3DFile.NodeSubType = 6; // 3D-Geometry
 				Files.Add(m3DFile);
@@ -335,7 +335,7 @@ namespace Structure
 		{
 			// Stored as a double info value, with 4 as the default when none is set.
 			get { return (int) this.GetDialDefinedInfoValue(StructureEnums.InfoTypes.DIAL_PARTS_ROTATION_ORDER, 4d); }
-			set { this.SetDialDefinedInfoValue(StructureEnums.InfoTypes.DIAL_PARTS_ROTATION_ORDER, (double) value); }
+			set { this.SetDialDefinedInfoValue(StructureEnums.InfoTypes.DIAL_PARTS_ROTATION_ORDER, value); }
 		}
 
 		public Geometry Parent
@@ -398,7 +398,7 @@ namespace Structure
 
 		public Geometry()
 		{
-			NodeType = 1;
+			NodeType = (int)StructureEnums.Nodes.Geometry;
 		}
 
 		public Geometry(int id) : this()

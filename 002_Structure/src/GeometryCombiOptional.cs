@@ -16,7 +16,7 @@ namespace Structure
 		public GeometryCombiOptional()
 		{
 			m_OptionalGeometryCombis = new List<GeometryCombi>();
-			NodeType = 15;
+			NodeType = (int)StructureEnums.Nodes.GeometryCombiOptional;
 		}
 
 		public List<GeometryCombi> GeometryCombis

@@ -15,7 +15,7 @@ namespace Structure
 		
 		public GeometryOptional()
 		{
-			NodeType = 3;
+			NodeType = (int)StructureEnums.Nodes.GeometryOptional;
 		}
 
 		public List<Geometry> Geometries
