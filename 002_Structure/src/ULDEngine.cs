@@ -20,9 +20,9 @@ namespace Structure {
     {
         public static bool UseM3DToolBox { get; set; }
         /// <summary>
-        /// Name as spelled, and it is not read anywhere in this part of the class.
+        /// Not read anywhere.
         /// </summary>
-        private static bool NoSprectrum = false;
+        private static bool NoSpectrum = false;
         public static bool IgnoreRotationOrder = false;
         private const string m_MinRequiredDLX = "4.8.0.0";
         private static Structure.ErrorClass _minErrorClass = Structure.ErrorClass.Warning;
@@ -146,9 +146,8 @@ namespace Structure {
                     Equipment equipment = null;
                     foreach (Geometry geometry in gc.Geometries)
                     {
-                        // Both checks use the Equipment value, so a geometry counts only when type
-                        // and subtype are both Equipment.
-                        if (geometry.NodeType == (int)StructureEnums.SubTypeGeometry.Equipment && geometry.NodeSubType == (int)StructureEnums.SubTypeGeometry.Equipment)
+                        // A geometry counts only when it is a geometry node of subtype Equipment.
+                        if (geometry.NodeType == (int)StructureEnums.Nodes.Geometry && geometry.NodeSubType == (int)StructureEnums.SubTypeGeometry.Equipment)
                         {
                             equipment = (Equipment)geometry;
                         }
@@ -159,12 +158,12 @@ namespace Structure {
                         {
                             foreach (Geometry geometry in opt.Geometries)
                             {
-                                if (geometry.NodeType == (int)SubTypeGeometry.Equipment && geometry.NodeSubType == (int)SubTypeGeometry.Lamp)
+                                if (geometry.NodeType == (int)Nodes.Geometry && geometry.NodeSubType == (int)SubTypeGeometry.Lamp)
                                 {
-                                    LampData ln = new LampData();
-                                    ln.Equip = equipment;
-                                    ln.Lamp = (LampGeometry)geometry;
-                                    result.LampDataOptionals.Add(ln);
+                                    LampData optionalLampData = new LampData();
+                                    optionalLampData.Equip = equipment;
+                                    optionalLampData.Lamp = (LampGeometry)geometry;
+                                    result.LampDataOptionals.Add(optionalLampData);
                                 }
                             }
                         }
@@ -180,14 +179,13 @@ namespace Structure {
                     LampData data = GetLampData(gc, false);
                     if (data != null)
                     {
-                        var datax = data;
-                        datax.OptionalID = iOptional;
-                        result.LampDataOptionals.Add(datax);
+                        data.OptionalID = iOptional;
+                        result.LampDataOptionals.Add(data);
                     }
                     Equipment equipment = null;
                     foreach (Geometry geometry in gc.Geometries)
                     {
-                        if (geometry.NodeType == (int)SubTypeGeometry.Equipment && geometry.NodeSubType == (int)SubTypeGeometry.Equipment)
+                        if (geometry.NodeType == (int)Nodes.Geometry && geometry.NodeSubType == (int)SubTypeGeometry.Equipment)
                         {
                             equipment = (Equipment)geometry;
                         }
@@ -198,12 +196,12 @@ namespace Structure {
                         {
                             foreach (Geometry geometry in opt.Geometries)
                             {
-                                if (geometry.NodeType == (int)SubTypeGeometry.Equipment && geometry.NodeSubType == (int)SubTypeGeometry.Lamp)
+                                if (geometry.NodeType == (int)Nodes.Geometry && geometry.NodeSubType == (int)SubTypeGeometry.Lamp)
                                 {
-                                    LampData ln = new LampData();
-                                    ln.Equip = equipment;
-                                    ln.Lamp = (LampGeometry)geometry;
-                                    result.LampDataOptionals.Add(ln);
+                                    LampData optionalLampData = new LampData();
+                                    optionalLampData.Equip = equipment;
+                                    optionalLampData.Lamp = (LampGeometry)geometry;
+                                    result.LampDataOptionals.Add(optionalLampData);
                                 }
                             }
                         }
@@ -482,8 +480,8 @@ namespace Structure {
             for (int i = 0; i < dataItems.Count(); i++)
             {
                 var dataItem = dataItems[i];
-                var tmpLeoaValues = GetLeoGeometryValues(dataItem);
-                foreach (var leoValue in tmpLeoaValues)
+                var dataItemLeoValues = GetLeoGeometryValues(dataItem);
+                foreach (var leoValue in dataItemLeoValues)
                 {
                     // The first value found for a surface name wins, and nested data items are
                     // walked depth first through the shared result dictionary.
@@ -808,9 +806,9 @@ namespace Structure {
             // are duplicated the first assignment gets the values.
             foreach (ILEODescr uldLeoDescr in uldLeoDescrs.OfType<ILEODescr>().ToList())
             {
-                if (leoAssignments.Any(l => l.Key.Name.Equals((string)uldLeoDescr.Name)))
+                if (leoAssignments.Any(l => l.Key.Name.Equals(uldLeoDescr.Name)))
                 {
-                    KeyValuePair<ILightEmittingObjDisp8, LEO> leoAssignment = leoAssignments.First(l => l.Key.Name.Equals((string)uldLeoDescr.Name));
+                    KeyValuePair<ILightEmittingObjDisp8, LEO> leoAssignment = leoAssignments.First(l => l.Key.Name.Equals(uldLeoDescr.Name));
                     if (leoAssignment.Value.LightEmittingSurface.OverrideModelGeometryEnum == OverrideModelGeometryEnum.No)
                     {
                         if (HasLeoValidSize(uldLeoDescr))
@@ -836,8 +834,7 @@ namespace Structure {
             var ldcPhotometry = new LightEmittingObjClass();
             object content = leo.LightEmittingSurface.LDC.BinaryContent;
             ((ILightEmittingObjDisp8)ldcPhotometry).LoadFromSafearray(ref content);
-            double[] size = ((object[])((ILightEmittingObjDisp8)ldcPhotometry).Size).Cast<double>().ToArray();
-            return size;
+            return ((object[])((ILightEmittingObjDisp8)ldcPhotometry).Size).Cast<double>().ToArray();
         }
 
         private static bool HasLeoValidSize(ILEODescr leoDescr)
@@ -880,9 +877,9 @@ namespace Structure {
             {
                 product.FilterController = new FilterControllerClass();
             }
-            _SPECTRUM Spectrum = new _SPECTRUM();
-            Spectrum.Values = spectrum?.ConvertToULDValues().m_arrdIntensities;
-            Spectrum.Type = tagSpectrumType.tagSpectrumType_Transmittance;
+            _SPECTRUM uldSpectrum = new _SPECTRUM();
+            uldSpectrum.Values = spectrum?.ConvertToULDValues().m_arrdIntensities;
+            uldSpectrum.Type = tagSpectrumType.tagSpectrumType_Transmittance;
             Dial.Dialux.UnifiedLuminaireData.FilterObj newFilter = new Dial.Dialux.UnifiedLuminaireData.FilterObjClass();
             newFilter.ID = filterObj.ID;
             if (filterObj.SpectrumRef != null)
@@ -933,7 +930,7 @@ namespace Structure {
             {
                 WriteUldLog(ErrorClass.Warning, "Unable to set filter number", e, filterObj);
             }
-            newFilter.put_Spectrum(Spectrum);
+            newFilter.put_Spectrum(uldSpectrum);
             IFilterControllerDisp uldFilterController = (IFilterControllerDisp)product.FilterController;
             bool added = false;
             // A filter whose ID is already registered is not added a second time, but it is still
@@ -1179,8 +1176,7 @@ namespace Structure {
                 creator.Product = CreateComplexULD(luminaire, allowInvalidPhotometries);
                 // Failures are logged and null is returned, the same value as an article rejected
                 // for invalid photometry.
-                byte[] uldByteArray = (byte[])((IProductDisp6)creator.Product).SaveSafeArray();
-                return uldByteArray;
+                return (byte[])((IProductDisp6)creator.Product).SaveSafeArray();
             }
             catch (Exception ex)
             {
@@ -1268,7 +1264,7 @@ namespace Structure {
         {
             File result = null;
             if (module == null) { return null; }
-            int correctFound = 0;
+            int channelsWithPhotometry = 0;
             foreach (Geometry pg in module.Geometries)
             {
                 if (pg is PhotometricGeometry && ((PhotometricGeometry)pg).LDC != null)
@@ -1297,13 +1293,13 @@ namespace Structure {
                 }
                 if (channelFound)
                 {
-                    correctFound++;
+                    channelsWithPhotometry++;
                 }
             }
             // A module photometry counts only when every channel supplies one. With two channels
             // and just one file, null is returned. An LDC on a photometric geometry of the module
             // itself takes precedence over the channels.
-            if (correctFound == module.Channels.Count)
+            if (channelsWithPhotometry == module.Channels.Count)
             {
                 return result;
             }

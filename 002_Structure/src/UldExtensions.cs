@@ -70,24 +70,24 @@ namespace Structure
 		/// </summary>
 		public static List<ILightEmittingObjDisp8> GetLeos(this IDataItemDisp8 dataItem)
 		{
-			var hlo = new List<ILightEmittingObjDisp8>();
+			var leos = new List<ILightEmittingObjDisp8>();
 
 			for (int i = 0; i < dataItem.NrLightEmittingObj; i++)
 			{
-				hlo.Add((ILightEmittingObjDisp8)dataItem.LightEmittingObj[i]);
+				leos.Add((ILightEmittingObjDisp8)dataItem.LightEmittingObj[i]);
 			}
 
 			for (int i = 0; i < dataItem.NrEmergencyLightEmittingObj; i++)
 			{
-				hlo.Add((ILightEmittingObjDisp8)dataItem.EmergencyLightEmittingObj[i]);
+				leos.Add((ILightEmittingObjDisp8)dataItem.EmergencyLightEmittingObj[i]);
 			}
 
 			for (int i = 0; i < dataItem.NrDataItems; i++)
 			{
-				hlo.AddRange(GetLeos((IDataItemDisp8)dataItem.DataItem[i]));
+				leos.AddRange(GetLeos((IDataItemDisp8)dataItem.DataItem[i]));
 			}
 
-			return hlo;
+			return leos;
 		}
 	}
 }

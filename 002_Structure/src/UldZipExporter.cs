@@ -18,7 +18,7 @@ namespace Structure
 		private readonly DBA _dba;
 		private readonly string _folderPath;
 
-		private string DefaultZiFileNamePattern =>
+		private string DefaultZipFileNamePattern =>
 			"<Manufacturer_Name>_<Article_Name>_<Article_EAN>_<Lamp_Name>_<Lamp_Power>_" +
 			"<Lamp_Number>_<Lamp_ZVEI>_<Lamp_Flux>_<Lamp_CCT>_<Lamp_Socket>_<Lamp_LightColour>_" +
 			"<Lamp_CRI>_<Lamp_Type>_<Lamp_Ilcos>";
@@ -177,7 +177,7 @@ namespace Structure
 
 			if (string.IsNullOrEmpty(pattern))
 			{
-				pattern = DefaultZiFileNamePattern;
+				pattern = DefaultZipFileNamePattern;
 			}
 
 			pattern = pattern.Replace("<Manufacturer_Name>", article.Manufacturer);

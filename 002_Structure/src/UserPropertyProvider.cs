@@ -41,7 +41,7 @@ namespace Structure
 
             AddNumericLumSearchAttributes(userProperties, lsAttributes);
             AddTaggedLumSearchAttributes(userProperties, lsAttributes);
-            AddDxbManufacturerNameUserPorperty(userProperties);
+            AddDxbManufacturerNameUserProperty(userProperties);
 
             AddAdditionalTexts(userProperties, article);
             if (writeAccessoryInfoToUserProperties)
@@ -54,8 +54,7 @@ namespace Structure
 
         public void SetUserProperties(Article article, bool writeAccessoryInfoToUserProperties)
         {
-            var userProperties = GetUserProperties(article, writeAccessoryInfoToUserProperties);
-            article.UserProperties = userProperties;
+            article.UserProperties = GetUserProperties(article, writeAccessoryInfoToUserProperties);
         }
 
         private ConcurrentDictionary<string, ArticleAttribute> LoadLumSearchAttributesForArticle(int articleId)
@@ -125,12 +124,12 @@ namespace Structure
                 lsAttributes);
         }
 
-        private void AddDxbManufacturerNameUserPorperty(List<UserProperty> userProperties)
+        private void AddDxbManufacturerNameUserProperty(List<UserProperty> userProperties)
         {
             List<LanguageDependentInformation> ldis =
                 _dba.GetManufacturerInfoList(false)
                     .FirstOrDefault()?.LangDepInfos.Where(
-                        i => i.InformationTypeID == 0).ToList();
+                        i => i.InformationTypeID == BasicObject.NameInfoType).ToList();
             if (ldis == null || !ldis.Any())
                 return;
 
@@ -175,7 +174,7 @@ namespace Structure
 
         private void AddAdditionalTexts(List<UserProperty> userProperties, Article article)
         {
-            var additionalInfoTypeTds = new List<int>
+            var additionalInfoTypeIds = new List<int>
             {
                 12,
                 13,
@@ -199,7 +198,7 @@ namespace Structure
                 35,
             };
 
-            var ldis = article.LangDepInfos.Where(l => additionalInfoTypeTds.Contains(l.InformationTypeID));
+            var ldis = article.LangDepInfos.Where(l => additionalInfoTypeIds.Contains(l.InformationTypeID));
 
             foreach (LanguageDependentInformation ldi in ldis)
             {
@@ -241,13 +240,13 @@ namespace Structure
                 accessoryCombination.Number = accPartNumbers.Aggregate((a, b) => a + " + " + b);
                 accessoryCombination.CombinationId = acCombId;
 
-                int travelNodeId = _dba.GetModificationNodeId(article.ID, acCombId, false);
+                int modificationNodeId = _dba.GetModificationNodeId(article.ID, acCombId, false);
 
                 var modifications = new List<Modification>
                 {
-                    _dba.GetModification(travelNodeId, false)
+                    _dba.GetModification(modificationNodeId, false)
                 };
-                ModificationCombi modificationCombi = _dba.GetModificationCombi(travelNodeId, false);
+                ModificationCombi modificationCombi = _dba.GetModificationCombi(modificationNodeId, false);
                 modifications.AddRange(modificationCombi.Modifications);
 
                 foreach (Modification modification in modifications)

@@ -30,9 +30,9 @@ namespace Structure
             }
         }
 
-        private readonly IProduct P = new ProductClass();
-        private readonly IDataItem DI = new DataItemClass();
-        private readonly LightEmittingObj LEO = new LightEmittingObjClass();
+        private readonly IProduct _product = new ProductClass();
+        private readonly IDataItem _dataItem = new DataItemClass();
+        private readonly LightEmittingObj _leo = new LightEmittingObjClass();
         /// <summary>
         /// Intensities as a list of C planes, each holding its gamma angles with the intensity at
         /// that angle; rebuilt on every load.
@@ -49,22 +49,22 @@ namespace Structure
         /// </summary>
         public WorkingPhotometricObject()
         {
-            P.AddDataItem(DI);
-            DI.AddLightEmittingObj(LEO);
+            _product.AddDataItem(_dataItem);
+            _dataItem.AddLightEmittingObj(_leo);
             
         }
 
         public WorkingPhotometricObject(string fileName)
         {
-            P.AddDataItem(DI);
-            DI.AddLightEmittingObj(LEO);
+            _product.AddDataItem(_dataItem);
+            _dataItem.AddLightEmittingObj(_leo);
             LoadFromFile(fileName);
         }
 
         public WorkingPhotometricObject(byte[] content)
         {
-            P.AddDataItem(DI);
-            DI.AddLightEmittingObj(LEO);
+            _product.AddDataItem(_dataItem);
+            _dataItem.AddLightEmittingObj(_leo);
             LoadFromBytes(content);
         }
 
@@ -74,7 +74,7 @@ namespace Structure
 
         public void LoadFromFile(string fileName)
         {
-            LEO.LoadFile(fileName);
+            _leo.LoadFile(fileName);
             ConvertToPhotoTable();
         }
 
@@ -85,22 +85,22 @@ namespace Structure
         private void ConvertToPhotoTable()
         {
             PhotoTable.Clear();
-            for (int C = 0; C < LEO.PhotometricObj.NrCPlanes; C++)
+            for (int C = 0; C < _leo.PhotometricObj.NrCPlanes; C++)
             {
                 var GList = new List<KVP<double, double>>();
 
-                for (int G = 0; G < LEO.PhotometricObj.NrGAngles; G++)
+                for (int G = 0; G < _leo.PhotometricObj.NrGAngles; G++)
                 {
-                    GList.Add(new KVP<double, double>(LEO.PhotometricObj.GAngle[G], LEO.PhotometricObj.I2[C, G]));
+                    GList.Add(new KVP<double, double>(_leo.PhotometricObj.GAngle[G], _leo.PhotometricObj.I2[C, G]));
                 }
-                PhotoTable.Add(new KVP<double, List<KVP<double, double>>>(LEO.PhotometricObj.CPlane[C], GList));
+                PhotoTable.Add(new KVP<double, List<KVP<double, double>>>(_leo.PhotometricObj.CPlane[C], GList));
             }
         }
 
         public void LoadFromBytes(byte[] content)
         {
             object o = content;
-            LEO.LoadFromSafearray(ref o);
+            _leo.LoadFromSafearray(ref o);
             ConvertToPhotoTable();
         }
 
@@ -134,37 +134,37 @@ namespace Structure
 
             // Writes back by index after sorting; every plane must have NrGAngles entries and the
             // gamma grid is taken from plane 0.
-            for (int C = 0; C < LEO.PhotometricObj.NrCPlanes; C++)
+            for (int C = 0; C < _leo.PhotometricObj.NrCPlanes; C++)
             {
-                LEO.PhotometricObj.CPlane[C] = PhotoTable[C].Key;
+                _leo.PhotometricObj.CPlane[C] = PhotoTable[C].Key;
             }
 
-            for (int G = 0; G < LEO.PhotometricObj.NrGAngles; G++)
+            for (int G = 0; G < _leo.PhotometricObj.NrGAngles; G++)
             {
-                LEO.PhotometricObj.GAngle[G] = PhotoTable[0].Value[G].Key;
+                _leo.PhotometricObj.GAngle[G] = PhotoTable[0].Value[G].Key;
             }
 
-            for (int C = 0; C < LEO.PhotometricObj.NrCPlanes; C++)
+            for (int C = 0; C < _leo.PhotometricObj.NrCPlanes; C++)
             {
-                for (int G = 0; G < LEO.PhotometricObj.NrGAngles; G++)
+                for (int G = 0; G < _leo.PhotometricObj.NrGAngles; G++)
                 {
-                    LEO.PhotometricObj.I2[C, G] = PhotoTable[C].Value[G].Value;
+                    _leo.PhotometricObj.I2[C, G] = PhotoTable[C].Value[G].Value;
                 }
             }
 
             // Turning the light distribution over swaps the share below and above, so the downward
             // ratio becomes its complement, e.g. 70 becomes 30.
-            LEO.PhotometricObj.EtaB = 100.0 - LEO.PhotometricObj.EtaB;
+            _leo.PhotometricObj.EtaB = 100.0 - _leo.PhotometricObj.EtaB;
         }
 
         public double EtaB
         {
-            get { return LEO.PhotometricObj.EtaB; }
+            get { return _leo.PhotometricObj.EtaB; }
         }
 
         public double EtaA
         {
-            get { return LEO.PhotometricObj.EtaA; }
+            get { return _leo.PhotometricObj.EtaA; }
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace Structure
         /// </summary>
         public byte[] GetPhotometry(bool addDMTInfo, string newFileName)
         {
-            var content = (byte[]) LEO.SaveAsSafearray(1);
+            var content = (byte[]) _leo.SaveAsSafearray(1);
 
             if (addDMTInfo)
             {

@@ -114,8 +114,8 @@ namespace Structure.Repositories
            
             foreach (var row in table.Rows)
             {
-                var iD = Convert.ToInt32((row as System.Data.DataRow)["ID"]);
-                list.Add(GetTemplate(iD, transaction));
+                var id = Convert.ToInt32((row as System.Data.DataRow)["ID"]);
+                list.Add(GetTemplate(id, transaction));
             }
 
             return list;
