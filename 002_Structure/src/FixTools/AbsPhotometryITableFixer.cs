@@ -36,20 +36,20 @@ namespace Structure.FixTools
                 // time inside the foreach below. A file without content is reported as unreadable
                 // by GetLdcData and skipped.
                 var corrections =
-                    dba.GetLDCItems(false)
-                        .Select(ldcItem => new { ldcItem, ldcFileName = ldcItem.Value.ToLower() })
-                        .Where(a => a.ldcFileName.EndsWith("ldt") || a.ldcFileName.EndsWith("ies"))
-                        .Select(a => new { a, fileNodeId = GetFileNodeId(dba, a.ldcItem.Key)})
-                        .Select(a => new { a, fileContent = a.a.ldcItem.Tag is DBNull ? null : dba.GetFileContentUsingFileCache(int.Parse(a.a.ldcItem.Tag.ToString()), false) })
-                        .Select(a => new { a, ldcData = GetLdcData(a.fileContent, a.a.a.ldcFileName) })
-                        .Where(a => a.ldcData != null && a.ldcData.IsAbsolutePhotometry && a.ldcData.ChangeLightDistribution.DoesIdOmegaDifferFromLampFlux(0.005))
-                        .Select(a => new { a.a.a.fileNodeId, a.a.a.a.ldcFileName, a.ldcData });
+                    from ldcItem in dba.GetLDCItems(false)
+                    let ldcFileName = ldcItem.Value.ToLower()
+                    where ldcFileName.EndsWith("ldt") || ldcFileName.EndsWith("ies")
+                    let fileNodeId = GetFileNodeId(dba, ldcItem.Key)
+                    let fileContent = ldcItem.Tag is DBNull ? null : dba.GetFileContentUsingFileCache(int.Parse(ldcItem.Tag.ToString()), false)
+                    let ldcData = GetLdcData(fileContent, ldcFileName)
+                    where ldcData != null && ldcData.IsAbsolutePhotometry && ldcData.ChangeLightDistribution.DoesIdOmegaDifferFromLampFlux(0.005)
+                    select new { fileNodeId, ldcFileName, ldcData };
 
                 foreach (var correction in corrections)
                 {
                     try
                     {
-                        var caFile = dba.GetFile(correction.fileNodeId, false, false);
+                        var file = dba.GetFile(correction.fileNodeId, false, false);
                         // Uses the same 0.005 tolerance as the filter, so the file selected is the
                         // file corrected.
                         correction.ldcData.ChangeLightDistribution.CorrectITableInCaseOfAbsPhotometry(0.005);
@@ -70,8 +70,8 @@ namespace Structure.FixTools
                             continue;
                         }
 
-                        caFile.BinaryContent = fileContent;
-                        dba.SaveFile(caFile, false);
+                        file.BinaryContent = fileContent;
+                        dba.SaveFile(file, false);
                     }
                     catch (Exception ex)
                     {
@@ -136,7 +136,7 @@ namespace Structure.FixTools
         private static byte[] ExportLdt(IPhotometryData ldcData)
         {
             var exporter = Dial.PhotometrySuite.Export.Module.CreateLdtExport();
-            return ((IExport)exporter).ExportAsByteArray(ldcData, System.Text.Encoding.UTF8);
+            return exporter.ExportAsByteArray(ldcData, System.Text.Encoding.UTF8);
         }
 
         private static byte[] ExportIes(IPhotometryData ldcData)
@@ -144,7 +144,7 @@ namespace Structure.FixTools
             // IES is written in the C reference system and LDT with default settings, both as
             // UTF-8.
             var exporter = Dial.PhotometrySuite.Export.Module.CreateIesExport(ReferenceSystem.CSystem);
-            return ((IExport)exporter).ExportAsByteArray(ldcData, System.Text.Encoding.UTF8);
+            return exporter.ExportAsByteArray(ldcData, System.Text.Encoding.UTF8);
         }
     }
 }

@@ -49,13 +49,13 @@ AND ((LanguageDependentInfo.LanguageDependentInfoTypeID)=7));";
       {
         dba.OpenDBConnection();
 
-        using (DataTable catalogTable = dba.ExecuteDBQuery(query))
+        using (DataTable linkTable = dba.ExecuteDBQuery(query))
         {
-          foreach (DataRow catalogRow in catalogTable.Rows)
+          foreach (DataRow linkRow in linkTable.Rows)
           {
             // A direct cast, so a NULL or non-int column throws; the outer catch records it.
-            var equipmentId = (int)(catalogRow["ParentID"]);
-            var aliId = (int)(catalogRow["ChildID"]);
+            var equipmentId = (int)(linkRow["ParentID"]);
+            var pictureInfoId = (int)(linkRow["ChildID"]);
 
             IList<LampGeometry> lamps = dba.GetEquipmentLamps(equipmentId);
 
@@ -67,8 +67,8 @@ AND ((LanguageDependentInfo.LanguageDependentInfoTypeID)=7));";
                 // Create and delete share one transaction, so a failure restores the original
                 // link. The loop then goes on with the next row.
                 dba.BeginTransaction();
-                dba.CreateLink(lamps[0].ID, TableNames.TBL_NODE, aliId, TableNames.TBL_PHOTOMETRY_PICTURE_INFO, 0, true);
-                dba.DeleteLink(equipmentId, TableNames.TBL_NODE, aliId, TableNames.TBL_PHOTOMETRY_PICTURE_INFO, true);
+                dba.CreateLink(lamps[0].ID, TableNames.TBL_NODE, pictureInfoId, TableNames.TBL_PHOTOMETRY_PICTURE_INFO, (int)LinkTypes.Normal, true);
+                dba.DeleteLink(equipmentId, TableNames.TBL_NODE, pictureInfoId, TableNames.TBL_PHOTOMETRY_PICTURE_INFO, true);
                 dba.EndTransaction();
               }
               catch (Exception ex)

@@ -27,19 +27,19 @@ namespace Structure.FixTools
                 dba.OpenDBConnection();
                 var templateRegions = dba.GetTemplateRegions(false);
 
-                var africRegion = templateRegions.FirstOrDefault(
+                var africanRegion = templateRegions.FirstOrDefault(
                             region => region.LangDepInfos.Any(ldi => ldi.Content == "Africa")
                 );
 
                 // Null when no such region exists; the comparison with 0 is then false, so nothing
                 // is saved.
-                int? MyList = africRegion?.Countries.RemoveWhere(country => country.CountryCode == "CH");
+                int? removedCount = africanRegion?.Countries.RemoveWhere(country => country.CountryCode == "CH");
 
                 // Saves only when at least one country was removed, so running it again writes
                 // nothing.
-                if (MyList > 0)
+                if (removedCount > 0)
                 {
-                    dba.SaveRegion(africRegion, true);
+                    dba.SaveRegion(africanRegion, true);
                 }
             }
             catch (Exception ex)

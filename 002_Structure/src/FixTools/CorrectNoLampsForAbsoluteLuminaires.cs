@@ -62,12 +62,12 @@ namespace Structure.FixTools
                                         WHERE (((LampData.ID)=[lampDataId:]) AND ((LampNode.NodeTypeID)=1) AND ((LampNode.NodeSubTypeID)=2) AND ((EquipNode.NodeTypeID)=1) AND ((EquipNode.NodeSubTypeID)=1) AND ((Information.InformationTypeID)=4));
                                         ";
 
-            var properties = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>
+            var parameters = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>
             {
                 new OleDatabaseCommandParameter("[lampDataId:]", OleDbType.Integer, lampDataId)
             };
 
-            var informationData = dba.ExecuteDBQuery(statement, properties, false);
+            var informationData = dba.ExecuteDBQuery(statement, parameters, false);
             // Only the first matching row is checked; a count of 0 or 1 is left unchanged.
             if (informationData.Rows.Count > 0 && Convert.ToInt32(informationData.Rows[0]["NumericContent"]) > 1)
             {

@@ -15,9 +15,9 @@ namespace Structure.FixTools
 
         public abstract bool UpdateRequired();
 
-        protected void SyncTableIfDbSetsAreMissing(DBA prod, DBA tpl, string table, string idColumnn, string[] insertColumns)
+        protected void SyncTableIfDbSetsAreMissing(DBA prod, DBA tpl, string table, string idColumn, string[] insertColumns)
         {
-            SyncTableIfDbSetsAreMissing(prod, tpl, table, idColumnn, insertColumns, insertColumns);
+            SyncTableIfDbSetsAreMissing(prod, tpl, table, idColumn, insertColumns, insertColumns);
         }
 
         protected void SyncTableIfDbSetsAreMissing(DBA prod, DBA tpl, string table, string[] insertColumns)
@@ -34,12 +34,12 @@ namespace Structure.FixTools
         /// Inserts each template row whose checkColumns values find no match in prod. Values are
         /// passed as parameters named after their column.
         /// </summary>
-        protected void SyncTableIfDbSetsAreMissing(DBA prod, DBA tpl, string table, string idColumnn, string[] checkColumns, string[] insertColumns)
+        protected void SyncTableIfDbSetsAreMissing(DBA prod, DBA tpl, string table, string idColumn, string[] checkColumns, string[] insertColumns)
         {
             var insertColumn = string.Join(", ", insertColumns);
             var selectStatement = "SELECT " + insertColumn + " FROM " + table;
-            var templateDbDas = tpl.ExecuteDBQuery(selectStatement, null, false);
-            foreach (DataRow templateRow in templateDbDas.Rows)
+            var templateTable = tpl.ExecuteDBQuery(selectStatement, null, false);
+            foreach (DataRow templateRow in templateTable.Rows)
             {
                 var statement = "INSERT INTO " + table + "(" + insertColumn + ") VALUES (";
                 var checkQuery = "SELECT * FROM " + table + " WHERE ";
@@ -84,9 +84,9 @@ namespace Structure.FixTools
 
                 // When ID is not copied from the template, a fresh ID is drawn from prod instead,
                 // so template IDs never clash with existing rows.
-                if (!insertColumns.Any(x => x.Equals("ID")) && idColumnn == "ID")
+                if (!insertColumns.Any(x => x.Equals("ID")) && idColumn == "ID")
                 {
-                    var nextId = prod.GetNextFreeID(table, idColumnn, true);
+                    var nextId = prod.GetNextFreeID(table, idColumn, true);
                     dbParam.Add(new OleDatabaseCommandParameter("[ID:]", OleDbType.Integer, nextId));
                     statement = "INSERT INTO " + table + "(" + insertColumn + ", ID) VALUES (";
                     statement = statement + string.Join(", ", values) + ", [ID:]);";

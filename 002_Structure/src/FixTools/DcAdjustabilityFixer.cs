@@ -20,8 +20,8 @@ namespace Structure.FixTools
                 // DISTINCT keeps an article from being remapped twice.
                 string query = "SELECT DISTINCT ArticleID FROM _ArticleStatus"; //_ArticleStatus-table: all articles have an entry in this table
 
-                var articleNodeIds = dba.ExecuteDBQuery(query, null, false).Rows;
-                foreach (DataRow row in articleNodeIds)
+                var articleRows = dba.ExecuteDBQuery(query, null, false).Rows;
+                foreach (DataRow row in articleRows)
                 {
                     int articleNodeId = Convert.ToInt32(row["ArticleID"]);
 
