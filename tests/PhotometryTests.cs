@@ -199,7 +199,7 @@ namespace Tests
 			var product = new ProductClass();
 			product.AddDataItem(dataItem);
 
-			var copy = ((IProductDisp6)product).CreateCopy();
+			var copy = product.CreateCopy();
 			copy.RemoveAllLampDatasExcept(1);
 
 			var copiedLeo = copy.GetLeos().Single();

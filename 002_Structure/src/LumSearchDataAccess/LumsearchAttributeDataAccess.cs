@@ -27,18 +27,18 @@ namespace Structure.LumSearchDataAccess
         /// </summary>
         public string GetImportedXmlCheckSum()
         {
-            var rows = _dba.ExecuteDBQuery("SELECT CheckSum FROM LS_ImportInfo");
-            return rows.Rows.Count == 0 ? null : rows.Rows[0][0] as string;
+            var table = _dba.ExecuteDBQuery("SELECT CheckSum FROM LS_ImportInfo");
+            return table.Rows.Count == 0 ? null : table.Rows[0][0] as string;
         }
 
         public AttributeGroup GetLocalizedGroupAttributeInitData(string attributeGroupReplicationId)
         {
-            var rows = Query("SELECT ID, ReplicationId, GroupDisplayName FROM LS_AttributeGroup WHERE ReplicationId = [ReplicationId:]", attributeGroupReplicationId);
-            if (rows.Rows.Count == 0)
+            var table = Query("SELECT ID, ReplicationId, GroupDisplayName FROM LS_AttributeGroup WHERE ReplicationId = [ReplicationId:]", attributeGroupReplicationId);
+            if (table.Rows.Count == 0)
             {
                 return null;
             }
-            var row = rows.Rows[0];
+            var row = table.Rows[0];
             var group = new AttributeGroup
             {
                 Id = Convert.ToInt32(row["ID"]),
@@ -53,8 +53,8 @@ namespace Structure.LumSearchDataAccess
 
         public ArticleAttribute GetLocalizedAttributeInitData(string attributeReplicationId)
         {
-            var rows = Query("SELECT * FROM LS_Attribute WHERE ReplicationId = [ReplicationId:]", attributeReplicationId);
-            return rows.Rows.Count == 0 ? null : ReadAttribute(rows.Rows[0]);
+            var table = Query("SELECT * FROM LS_Attribute WHERE ReplicationId = [ReplicationId:]", attributeReplicationId);
+            return table.Rows.Count == 0 ? null : ReadAttribute(table.Rows[0]);
         }
 
         /// <summary>
@@ -91,10 +91,10 @@ namespace Structure.LumSearchDataAccess
         /// </summary>
         public IEnumerable<ArticleAttribute> GetAttributesByArticleId(int articleId)
         {
-            var rows = Query(@"SELECT LS_Attribute.*, LS_ArticleAttribute.Value FROM LS_Attribute
+            var table = Query(@"SELECT LS_Attribute.*, LS_ArticleAttribute.Value FROM LS_Attribute
                 INNER JOIN LS_ArticleAttribute ON LS_ArticleAttribute.AttributeID = LS_Attribute.ID
                 WHERE LS_ArticleAttribute.ArticleID = [ArticleID:] ORDER BY LS_ArticleAttribute.ID", articleId);
-            return rows.Rows.Cast<DataRow>().Select(row =>
+            return table.Rows.Cast<DataRow>().Select(row =>
             {
                 var attribute = ReadAttribute(row);
                 attribute.Data = ReadValue(attribute.Type, row["Value"] as string);

@@ -13,14 +13,14 @@ namespace Structure.LUMsearchManufFeatures.Features
         /// </summary>
         public List<File> GetFiles(Article articleReference)
         {
-            return GetArticleLPhotometricFiles(articleReference);
+            return GetArticlePhotometricFiles(articleReference);
         }
 
         /// <summary>
         /// Reads the ULD Data of an article
         /// </summary>
         /// <returns>a List of the photometric files used</returns>
-        private List<File> GetArticleLPhotometricFiles(Article articleReference)
+        private List<File> GetArticlePhotometricFiles(Article articleReference)
         {
             List<File> result = new List<File>();
             try

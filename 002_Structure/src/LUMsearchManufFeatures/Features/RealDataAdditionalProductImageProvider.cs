@@ -18,7 +18,7 @@ namespace Structure.LUMsearchManufFeatures.Features
                 var result = new List<File>();
                 foreach (File file in articleReference.Files)
                 {
-                    if ((int) file.NodeSubType == 60 && result.Contains(file) == false)
+                    if (file.NodeSubType == 60 && result.Contains(file) == false)
                     {
                         result.Add(file);
                     }

@@ -29,11 +29,11 @@ namespace Structure.LumSearchDataAccess.DataStructure
       get { return _values; }
       set
       {
-        var change = _values;
+        var previous = _values;
         _values = value;
 
         // This compares list references, not contents.
-        if (change != value)
+        if (previous != value)
           OnDataChanged("MultipleDiscreteNumericValues");
 
         _data = value;

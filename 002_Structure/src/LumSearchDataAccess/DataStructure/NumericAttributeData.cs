@@ -26,10 +26,10 @@ namespace Structure.LumSearchDataAccess.DataStructure
       get { return _value; }
       set
       {
-        var change = _value;
+        var previous = _value;
         _value = value;
 
-        if (change != value)
+        if (previous != value)
           OnDataChanged("NumericValue");
 
         _data = value;

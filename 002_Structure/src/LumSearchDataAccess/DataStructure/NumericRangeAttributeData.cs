@@ -31,11 +31,11 @@ namespace Structure.LumSearchDataAccess.DataStructure
       get { return _value; }
       set
       {
-        RangeValue change = Value;
+        RangeValue previous = Value;
         _value = value;
 
         // Notification happens when Min or Max changes; _data always holds the value.
-        if (change.Min != value.Min || change.Max != value.Max)
+        if (previous.Min != value.Min || previous.Max != value.Max)
         {
           OnDataChanged("RangeValue");
         }

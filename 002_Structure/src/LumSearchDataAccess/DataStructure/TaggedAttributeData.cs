@@ -28,10 +28,10 @@ namespace Structure.LumSearchDataAccess.DataStructure
       get { return _isTagged; }
       set
       {
-        bool change = _isTagged;
+        bool previous = _isTagged;
         _isTagged = value;
 
-        if (change != value)
+        if (previous != value)
           OnDataChanged("IsTagged");
 
         _data = value;

@@ -28,10 +28,10 @@ namespace Structure.LumSearchDataAccess.DataStructure
       get { return _value; }
       set
       {
-        var change = _value;
+        var previous = _value;
         _value = value;
         // The notification name reuses "NumericValue".
-        if (change != value)
+        if (previous != value)
           OnDataChanged("NumericValue");
 
         _data = value;

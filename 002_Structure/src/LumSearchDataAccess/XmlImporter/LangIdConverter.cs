@@ -26,9 +26,9 @@ namespace Structure.LumSearchDataAccess.XmlImporter
     /// Maps a three-letter language abbreviation to a Windows language ID, for example "DEU" to
     /// 1031 and "ENG" to 2057. Matching is case-sensitive, and unknown or null input returns 0.
     /// </summary>
-    public static int Iso3166Alpha3ToLangId(string iso3166Alpha)
+    public static int LanguageAbbreviationToLangId(string languageAbbreviation)
     {
-      switch (iso3166Alpha)
+      switch (languageAbbreviation)
       {
         case "CSY":
           return 1029;

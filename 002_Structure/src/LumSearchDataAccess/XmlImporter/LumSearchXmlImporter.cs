@@ -39,8 +39,7 @@ namespace Structure.LumSearchDataAccess.XmlImporter
       _document.XmlResolver = null;
       _document.Load(SourceFile);
 
-      var attributesGroups = ReadGroups();
-      SaveGroups(attributesGroups);
+      SaveGroups(ReadGroups());
     }
 
     /// <summary>
@@ -56,8 +55,7 @@ namespace Structure.LumSearchDataAccess.XmlImporter
       _document.XmlResolver = null;
       _document.InnerXml = xmlContent;
 
-      var attributesGroups = ReadGroups();
-      SaveGroups(attributesGroups);
+      SaveGroups(ReadGroups());
     }
 
     #endregion
@@ -126,9 +124,7 @@ namespace Structure.LumSearchDataAccess.XmlImporter
 
       foreach (XmlNode attributeNode in _document.GetElementsByTagName("ArticleAttributes")[0].ChildNodes)
       {
-        ArticleAttribute attribute;
-
-        attribute = new ArticleAttribute();
+        var attribute = new ArticleAttribute();
 
         attribute.Type = GetAttributeType(attributeNode);
 
@@ -196,15 +192,15 @@ namespace Structure.LumSearchDataAccess.XmlImporter
         detail.Type = GetAttributeType(detailNode);
  
 
-        foreach (XmlAttribute XmlAttribute in detailNode.Attributes)
+        foreach (XmlAttribute xmlAttribute in detailNode.Attributes)
         {
-          switch (XmlAttribute.Name)
+          switch (xmlAttribute.Name)
           {
             case "Id":
-              detail.Id = Convert.ToInt32(XmlAttribute.InnerText);
+              detail.Id = Convert.ToInt32(xmlAttribute.InnerText);
               break;
             case "ReplicationId":
-              detail.ReplicationId = XmlAttribute.InnerText;
+              detail.ReplicationId = xmlAttribute.InnerText;
               break;
           }
         }
@@ -256,8 +252,7 @@ namespace Structure.LumSearchDataAccess.XmlImporter
           }
           // Uses the two-letter converter, so only "de" and "en" keep a real ID.
           var languageId = LangIdConverter.IsoToLangId(locale);
-          var translationItem = new KeyValuePair<int, string>(languageId, text);
-          translations.Add(translationItem);
+          translations.Add(new KeyValuePair<int, string>(languageId, text));
         }
       }
 

@@ -86,8 +86,7 @@ namespace Structure.PhotometryCorrection.Implementation
 
                     data.ConvertFromRelativeToAbsolute();
 
-                    File outFile = ExportPhotometryAsStructureFileByFileType(inputLdc, fileType, data);
-                    return outFile;
+                    return ExportPhotometryAsStructureFileByFileType(inputLdc, fileType, data);
                 }
 
             }
